@@ -793,6 +793,35 @@ namespace Converter
             serPort.DiscardOutBuffer();
             serPort.DiscardInBuffer();
             serPort.DataReceived += new SerialDataReceivedEventHandler(DataReceivedHandler);
+
+            // Mono never raises DataReceived, so there the open port is polled instead.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                SerialPort port = serPort;
+                Thread pollThread = new Thread(() =>
+                {
+                    while (port.IsOpen)
+                    {
+                        try
+                        {
+                            if (port.BytesToRead > 0)
+                            {
+                                DataReceivedHandler(port, null);
+                            }
+                            else
+                            {
+                                Thread.Sleep(1);
+                            }
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            // The port was closed meanwhile; the loop ends.
+                        }
+                    }
+                });
+                pollThread.IsBackground = true;
+                pollThread.Start();
+            }
         }
 
         internal void SendMessage(message msg)

@@ -23,6 +23,17 @@ namespace Converter
         internal const int TABPAGE_INDEX_SEQ = 3;
         internal const int TABPAGE_INDEX_I2C = 4;
 
+        /// <summary>
+        /// Interface codes used in config.activeInterface and in the select frames of
+        /// COM.ConnectToDevice.
+        /// </summary>
+        internal enum InterfaceType
+        {
+            SPI = 1,
+            UART = 2,
+            I2C = 3
+        }
+
         //DATA BUFFER
         internal const byte REC_BUFFER_SIZE = 6;
 

@@ -53,5 +53,15 @@ namespace Converter
 
             return nameList;
         }
+
+        internal string getName(string fileName, string xpath, string tag)
+        {
+            XmlDocument xmlDoc = new XmlDocument(); // Create an XmlDocument
+            xmlDoc.XmlResolver = null;
+            xmlDoc.Load(fileName); // Open the XML
+
+            // Text of child tag of the first node at xpath; a missing node or tag throws.
+            return xmlDoc.SelectSingleNode(xpath)[tag].InnerText;
+        }
     }
 }
