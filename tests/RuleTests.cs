@@ -1,0 +1,222 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Converter;
+using FS6500_2;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The rules the jobs rest on: reply pairing, command words, the register map, the
+    /// configuration file, frames, and the trigger's edges.
+    /// </summary>
+    [Collection("board")]
+    public class RuleTests
+    {
+        ConnectedApp app;
+        Interface interf;
+
+        public RuleTests(ConnectedApp app)
+        {
+            this.app = app;
+            this.interf = app.interf;
+        }
+
+        /// <summary>
+        /// The shipped configuration file with a change, saved to a file of its own.
+        /// </summary>
+        static string ConfigWith(Action<XmlDocument> change)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(DefaultConfig.GUI_XML_FILE_PATH);
+            change(doc);
+            string path = Path.Combine(Path.GetTempPath(), "config" + Guid.NewGuid().ToString("N") + ".xml");
+            doc.Save(path);
+            return path;
+        }
+
+        static void Remove(XmlDocument doc, string xpath)
+        {
+            foreach (XmlNode node in doc.SelectNodes(xpath).Cast<XmlNode>().ToList())
+            {
+                node.ParentNode.RemoveChild(node);
+            }
+        }
+
+        [Fact]
+        public void RepliesPairWithTheLastQueuedRegister()
+        {
+            COMlayer layer = interf.comLayer;
+            app.Do(() =>
+            {
+                layer.regSendBuffer.Clear();
+                layer.regSendBufferRegType.Clear();
+
+                // Last queued first; the status is bits 15..8 of every two-byte reply.
+                layer.regSendBuffer.AddRange(new[] { 3, 4 });
+                layer.regSendBufferRegType.AddRange("rr");
+                layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x34, 0x12 }));
+                Assert.Equal(0x1234UL, interf.regsRead[4].regState);
+                Assert.Equal(0x12UL, interf.regStatus.regState);
+                Assert.Equal(new[] { 3 }, layer.regSendBuffer);
+
+                // A write's reply only takes its entry off.
+                layer.regSendBuffer.Add(2);
+                layer.regSendBufferRegType.Add('w');
+                layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x00, 0x56 }));
+                Assert.Equal(0x1234UL, interf.regsRead[4].regState);
+                Assert.Equal(0x56UL, interf.regStatus.regState);
+                Assert.Equal(new[] { 3 }, layer.regSendBuffer);
+
+                // Lists of different lengths have lost their pairing: both are dropped.
+                layer.regSendBuffer.Add(4);
+                layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x00, 0x00 }));
+                Assert.Empty(layer.regSendBuffer);
+                Assert.Empty(layer.regSendBufferRegType);
+                Assert.Equal(0x1234UL, interf.regsRead[4].regState);
+
+                // More than 256 still pending after a reply: both are cleared.
+                layer.regSendBuffer.AddRange(Enumerable.Repeat(0, 257));
+                layer.regSendBufferRegType.AddRange(Enumerable.Repeat('w', 257));
+                layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x00, 0x00 }));
+                Assert.Equal(256, layer.regSendBuffer.Count);
+                layer.regSendBuffer.AddRange(new[] { 0, 0 });
+                layer.regSendBufferRegType.AddRange("ww");
+                layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x00, 0x00 }));
+                Assert.Empty(layer.regSendBuffer);
+                Assert.Empty(layer.regSendBufferRegType);
+            });
+        }
+
+        [Fact]
+        public void PeriodicReadWordsTakeParityOverTheTickedDataBitsOnly()
+        {
+            int mark = BoardLog.Mark();
+            app.Do(() =>
+            {
+                ProgramTests.Tick(interf.regsRead, 1, 2);
+                interf.regsRead[1].regState = 0x07;
+                interf.regsRead[2].regState = 0x03;
+                interf.automaticRefresh.UpdateReadGUI();
+                interf.automaticRefresh.SendReadRegs(false);
+                ProgramTests.Tick(interf.regsRead);
+            });
+            // Three data ones: odd, no parity bit (address bit 9 not counted). Two: parity bit 8.
+            BoardLog.WaitFor(mark, "SPI word 0x0207: read address 1", "SPI word 0x0503: read address 2");
+        }
+
+        [Fact]
+        public void RegisterMapPlacesNamesAndBitsByTheOrderList()
+        {
+            string path = ConfigWith(doc =>
+            {
+                XmlNodeList order = doc.GetElementsByTagName("readRegistersOrder");
+                order[0].InnerText = "1";
+                order[1].InnerText = "0";
+            });
+            app.Do(() =>
+            {
+                Interface loaded = new Form1().interf;
+                loaded.loadRegsRead(path);
+                Assert.Equal("R_CTRL_1", loaded.regsRead[0].name[0]);
+                Assert.Equal(1U, loaded.regsRead[0].address);
+                Assert.Equal("R_FLAGS", loaded.regsRead[1].name[0]);
+                // Labels run from the top bit down: bits[0] is bit7.
+                Assert.Equal(new[] { "A7", "A6", "A5", "A4", "A3", "A2", "A1", "A0" }, loaded.regsRead[0].bits);
+                Assert.Equal("F7", loaded.regsRead[1].bits[0]);
+                Assert.Equal("B7", loaded.regsRead[2].bits[0]);
+                Assert.Equal(3, loaded.readRegsParameters.nbRegsReadOnTabPage);
+            });
+        }
+
+        [Fact]
+        public void ConfigurationSectionsAreOptionalOrRequiredAndNumbersAreFrench()
+        {
+            DefaultConfig shipped = new DefaultConfig(DefaultConfig.GUI_XML_FILE_PATH);
+            Assert.Equal(new[] { 0, 0, 0 }, new[] { shipped.defaultConfigSeq.triggGPIO, shipped.defaultConfigSeq.triggEvent, shipped.defaultConfigSeq.sequence });
+            Assert.Equal(3.3f, shipped.defaultBoardConfig.ADC_REF);
+            Assert.Equal("GPIO 8", shipped.defaultTabPageIOsText.GPIO_8);
+
+            DefaultConfig changed = new DefaultConfig(ConfigWith(doc =>
+            {
+                XmlNode parameters = doc.SelectSingleNode("/device/configuration/parameters");
+                XmlElement sequence = doc.CreateElement("configSequence");
+                sequence.InnerXml = "<triggGPIO>2</triggGPIO><triggEvent>1</triggEvent><sequence>2</sequence>";
+                parameters.AppendChild(sequence);
+                Remove(doc, "//configGPIOs/*/GPIO_8 | //tabPageIOs/GPIO_8");
+                doc.SelectSingleNode("//boardConfig/ADC_REF").InnerText = "3.3";
+                doc.SelectSingleNode("//boardConfig/DAC_REF").InnerText = "2,5";
+            }));
+            Assert.Equal(new[] { 2, 1, 2 }, new[] { changed.currentConfigSeq.triggGPIO, changed.currentConfigSeq.triggEvent, changed.currentConfigSeq.sequence });
+            Assert.Equal(0, changed.defaultConfigGPIOs.GPIO_8_DIR);
+            Assert.Equal("GPIO_8", changed.defaultTabPageIOsText.GPIO_8);
+            Assert.Equal(0f, changed.defaultBoardConfig.ADC_REF);
+            Assert.Equal(2.5f, changed.defaultBoardConfig.DAC_REF);
+
+            // A present sequence section must be whole.
+            string incomplete = ConfigWith(doc =>
+            {
+                XmlElement sequence = doc.CreateElement("configSequence");
+                sequence.InnerXml = "<triggGPIO>2</triggGPIO><triggEvent>1</triggEvent>";
+                doc.SelectSingleNode("/device/configuration/parameters").AppendChild(sequence);
+            });
+            Exception thrown = null;
+            app.Begin(() => thrown = Record.Exception(() => new DefaultConfig(incomplete)));
+            Assert.Equal("XML Format deviation - Error 321!", app.CloseMessageBox());
+            Assert.IsType<ArgumentException>(App.WaitFor(() => thrown));
+        }
+
+        [Fact]
+        public void FramesAreCheckedAndValuesReadBigEndian()
+        {
+            COM com = app.com;
+            COM.message frame = new COM.message { id = 200, byte0 = 100, chsum = 44 };
+            Assert.True(com.CheckFrame(frame));
+            frame.chsum = 45;
+            Assert.False(com.CheckFrame(frame));
+
+            frame = new COM.message { id = 70, byte2 = 0x08 };
+            Assert.Equal(2048U, com.GetInt(frame));
+            Assert.Equal(1.65, com.GetVoltage(frame), 5);
+        }
+
+        [Fact]
+        public void TriggerSeesOnlyTheChosenEdge()
+        {
+            TabPageSequence seqTab = app.conv.tabPageSeq;
+            COM com = app.com;
+            int mark = BoardLog.Mark();
+            int state = com.GPIOconfigMCU.GPIO_0_STATE;
+            app.Do(() =>
+            {
+                seqTab.groupBoxTrigger.comboGPIO.SelectedIndex = 0;
+                seqTab.groupBoxTrigger.comboEvent.SelectedIndex = 0;
+                Func<int, bool> flips = next =>
+                {
+                    Color before = seqTab.labelTrigger.BackColor;
+                    com.GPIOconfigMCU.GPIO_0_STATE = next;
+                    seqTab.CheckEvent();
+                    return seqTab.labelTrigger.BackColor != before;
+                };
+                flips(1);
+                Assert.False(flips(1));
+                Assert.True(flips(0));
+                Assert.False(flips(0));
+                Assert.False(flips(1));
+
+                seqTab.groupBoxTrigger.comboEvent.SelectedIndex = 1;
+                Assert.False(flips(0));
+                Assert.True(flips(1));
+                Assert.False(flips(1));
+
+                com.GPIOconfigMCU.GPIO_0_STATE = state;
+                seqTab.CheckEvent();
+            });
+            // Not armed: an edge sends nothing.
+            Assert.Empty(BoardLog.Since(mark));
+        }
+    }
+}
