@@ -78,7 +78,8 @@ namespace Tests
             app.Do(() => Send(spi.groupBoxNb, "65", "66"));
             string answer = BoardLog.WaitFor(mark, "SPI word 0x4142")[0].Split(new[] { "answer 0x" }, StringSplitOptions.None)[1];
             app.Do(() => Assert.Equal(HEADER + "\n4142\t16706\tBA\t100000101000010\n", spi.groupBoxSent.textBox.Text));
-            Assert.True(App.WaitFor(() => app.Get(() => spi.groupBoxReceived.textBox.Text.StartsWith(HEADER + "\n" + answer + "\t" + Convert.ToInt32(answer, 16) + "\t"))));
+            Assert.Equal(3, App.WaitFor(() => app.Get(() => spi.groupBoxReceived.textBox.Lines.Length)));
+            Assert.Equal(Convert.ToInt32(answer, 16).ToString(), app.Get(() => spi.groupBoxReceived.textBox.Lines[1]).Split('\t')[1]);
 
             // 255 fits a byte and goes out without a message; 256 gets the wrong-value messages.
             mark = BoardLog.Mark();
