@@ -52,23 +52,32 @@ namespace FS6500_2
     public class TabControlRead : TabControl
     {
         public int nbRegsReadOnTabPage;
-        public List<TabPageRead> tabPagesRead;
+        public List<TabPageRead> tabPagesRead = new List<TabPageRead>();
 
         public TabControlRead(string configPath, Size formSize)
         {
-            XMLloader xmlFile = new XMLloader();
-            int nbRegsRead = xmlFile.getValue(configPath, "nbRegsRead");
-            int nbBitsRead = xmlFile.getValue(configPath, "nbBitsRead");
-            nbRegsReadOnTabPage = xmlFile.getValue(configPath, "nbRegsReadOnTabPage");
+            nbRegsReadOnTabPage = AddPages(this, tabPagesRead, configPath, "Read", (title, nbBits, nbRegs) => new TabPageRead(title, nbBits, nbRegs));
+        }
 
-            this.Dock = DockStyle.Fill;
-            tabPagesRead = new List<TabPageRead>();
-            for (int first = 0; first < nbRegsRead; first += nbRegsReadOnTabPage)
+        /// <summary>
+        /// Adds one page per nbRegs{rw}OnTabPage of the nbRegs{rw} registers, with nbBits{rw} bit
+        /// columns, all read from the XML file, and returns the registers per page.
+        /// </summary>
+        internal static int AddPages<T>(TabControl tabControl, List<T> pages, string configPath, string rw, Func<string, int, int, T> newPage) where T : TabPage
+        {
+            XMLloader xmlFile = new XMLloader();
+            int nbRegs = xmlFile.getValue(configPath, "nbRegs" + rw);
+            int nbBits = xmlFile.getValue(configPath, "nbBits" + rw);
+            int nbRegsOnTabPage = xmlFile.getValue(configPath, "nbRegs" + rw + "OnTabPage");
+
+            tabControl.Dock = DockStyle.Fill;
+            for (int first = 0; first < nbRegs; first += nbRegsOnTabPage)
             {
-                TabPageRead page = new TabPageRead("Read " + (tabPagesRead.Count + 1), nbBitsRead, Math.Min(nbRegsReadOnTabPage, nbRegsRead - first));
-                tabPagesRead.Add(page);
-                this.TabPages.Add(page);
+                T page = newPage(rw + " " + (pages.Count + 1), nbBits, Math.Min(nbRegsOnTabPage, nbRegs - first));
+                pages.Add(page);
+                tabControl.TabPages.Add(page);
             }
+            return nbRegsOnTabPage;
         }
 
         /// <summary>
@@ -89,23 +98,11 @@ namespace FS6500_2
     public class TabControlWrite : TabControl
     {
         public int nbRegsWriteOnTabPage;
-        public List<TabPageWrite> tabPagesWrite;
+        public List<TabPageWrite> tabPagesWrite = new List<TabPageWrite>();
 
         public TabControlWrite(string configPath, Size formSize)
         {
-            XMLloader xmlFile = new XMLloader();
-            int nbRegsWrite = xmlFile.getValue(configPath, "nbRegsWrite");
-            int nbBitsWrite = xmlFile.getValue(configPath, "nbBitsWrite");
-            nbRegsWriteOnTabPage = xmlFile.getValue(configPath, "nbRegsWriteOnTabPage");
-
-            this.Dock = DockStyle.Fill;
-            tabPagesWrite = new List<TabPageWrite>();
-            for (int first = 0; first < nbRegsWrite; first += nbRegsWriteOnTabPage)
-            {
-                TabPageWrite page = new TabPageWrite("Write " + (tabPagesWrite.Count + 1), nbBitsWrite, Math.Min(nbRegsWriteOnTabPage, nbRegsWrite - first));
-                tabPagesWrite.Add(page);
-                this.TabPages.Add(page);
-            }
+            nbRegsWriteOnTabPage = TabControlRead.AddPages(this, tabPagesWrite, configPath, "Write", (title, nbBits, nbRegs) => new TabPageWrite(title, nbBits, nbRegs));
         }
     }
 }
