@@ -323,9 +323,16 @@ namespace Tests
                 App.Click(App.Field<Button>(com, "buttonSend"));
                 App.Field<ComboBox>(com, "comboByte0").SelectedIndex = 2;
                 App.Click(App.Field<Button>(com, "buttonSend"));
-                debug.Close();
+                App.Field<ComboBox>(com, "comboID").SelectedIndex = 100;
+                App.Field<ComboBox>(com, "comboByte0").SelectedIndex = 4;
+                App.Click(App.Field<Button>(com, "buttonSend"));
             });
-            BoardLog.WaitFor(mark, "frame 43: 1 0 0 0", "frame 43: 2 0 0 0");
+            BoardLog.WaitFor(mark, "frame 43: 1 0 0 0", "frame 43: 2 0 0 0", "frame 100: 4 0 0 0");
+            TextBox received = App.Field<TextBox>(com, "textBoxDebug");
+            Assert.True(App.WaitFor(() => app.Get(() => received.Lines.Contains("1\t1\t0\t0\t0\t2"))), received.Text);
+            // Frames that arrive after the window is closed are still processed.
+            app.Do(() => { debug.Close(); com.conStatus = 4; com.SendConfigMessage(100, 4, 0, 0, 0); });
+            Assert.True(App.WaitFor(() => app.Get(() => com.conStatus == 1)));
         }
 
         [Fact]

@@ -415,6 +415,8 @@ namespace Converter
                     // Check the checksum
                     if (CheckFrame(msgRx))
                     {
+                        if (winDebug != null && !winDebug.IsDisposed)
+                            SetReceivedTextDebug(((long)msgRx.id << 40) | ((long)msgRx.byte0 << 32) | ((long)msgRx.byte1 << 24) | ((long)msgRx.byte2 << 16) | ((long)msgRx.byte3 << 8) | msgRx.chsum);
                         // Only the result of the last checksum-valid frame is kept; an earlier
                         // processed frame does not stop the data path below if a later one returns
                         // false.
