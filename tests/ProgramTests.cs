@@ -126,8 +126,9 @@ namespace Tests
                 SetBits(interf.regsWrite[1], 0x5B);
                 App.Click(interf.commonButtonsWrite.buttonSend);
             });
-            // 0x8000 write mask, address 1 << 9, data 0x5B, parity bit 8 set: seven ones before it.
-            BoardLog.WaitFor(mark, "SPI word 0x835B: write address 1");
+            // 0x8000 write mask, address 1 << 9, data 0x5B: seven ones, already odd, so parity
+            // bit 8 stays clear.
+            BoardLog.WaitFor(mark, "SPI word 0x825B: write address 1");
 
             app.Do(() =>
             {
@@ -138,8 +139,16 @@ namespace Tests
                 App.Click(interf.commonButtonsWrite.buttonSend);
                 interf.tabControlWrite.SelectedIndex = 0;
             });
-            // Address 3, top nibble 1000 and its secure low nibble 1110, parity bit 8 set.
-            BoardLog.WaitFor(mark, "SPI word 0x835B: write address 1", "SPI word 0x878E: write address 3");
+            // Address 3, top nibble 1000 and its secure low nibble 1110: seven ones, no parity bit.
+            // W_CTRL_1 with its initial bits 2 and 0 has four ones, so parity bit 8 is set.
+            BoardLog.WaitFor(mark, "SPI word 0x825B: write address 1", "SPI word 0x868E: write address 3");
+            app.Do(() =>
+            {
+                Tick(interf.regsWrite, 1);
+                SetBits(interf.regsWrite[1], 0x05);
+                App.Click(interf.commonButtonsWrite.buttonSend);
+            });
+            BoardLog.WaitFor(mark, "SPI word 0x868E: write address 3", "SPI word 0x8305: write address 1");
         }
 
         [Fact]

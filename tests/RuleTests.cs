@@ -111,23 +111,31 @@ namespace Tests
         [Fact]
         public void RegisterMapPlacesNamesAndBitsByTheOrderList()
         {
+            // The first three register nodes of each side go to indexes 1, 2 and 0.
             string path = ConfigWith(doc =>
             {
-                XmlNodeList order = doc.GetElementsByTagName("readRegistersOrder");
-                order[0].InnerText = "1";
-                order[1].InnerText = "0";
+                foreach (string name in new[] { "readRegistersOrder", "writeRegistersOrder" })
+                {
+                    XmlNodeList order = doc.GetElementsByTagName(name);
+                    order[0].InnerText = "1";
+                    order[1].InnerText = "2";
+                    order[2].InnerText = "0";
+                }
             });
             app.Do(() =>
             {
                 Interface loaded = new Form1().interf;
                 loaded.loadRegsRead(path);
-                Assert.Equal("R_CTRL_1", loaded.regsRead[0].name[0]);
-                Assert.Equal(1U, loaded.regsRead[0].address);
+                loaded.loadRegsWrite(path);
+                Assert.Equal("R_CTRL_2", loaded.regsRead[0].name[0]);
+                Assert.Equal(2U, loaded.regsRead[0].address);
                 Assert.Equal("R_FLAGS", loaded.regsRead[1].name[0]);
                 // Labels run from the top bit down: bits[0] is bit7.
-                Assert.Equal(new[] { "A7", "A6", "A5", "A4", "A3", "A2", "A1", "A0" }, loaded.regsRead[0].bits);
+                Assert.Equal(new[] { "B7", "B6", "B5", "B4", "B3", "B2", "B1", "B0" }, loaded.regsRead[0].bits);
                 Assert.Equal("F7", loaded.regsRead[1].bits[0]);
-                Assert.Equal("B7", loaded.regsRead[2].bits[0]);
+                Assert.Equal("A7", loaded.regsRead[2].bits[0]);
+                Assert.Equal(new[] { "W_CTRL_2", "W_FLAGS", "W_CTRL_1" }, loaded.regsWrite.Take(3).Select(r => r.name[0]));
+                Assert.Equal(new[] { "B7", "F7", "A7" }, loaded.regsWrite.Take(3).Select(r => r.bits[0]));
                 Assert.Equal(3, loaded.readRegsParameters.nbRegsReadOnTabPage);
             });
         }

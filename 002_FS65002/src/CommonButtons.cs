@@ -379,22 +379,22 @@ namespace FS6500_2
             {
                 if ((nbOfOne % 2) == 0)
                 {
-                    parity = 1;
+                    parity = 0;
                 }
                 else
                 {
-                    parity = 0;
+                    parity = 1;
                 }
             }
             else
             {
                 if ((nbOfOne % 2) == 0)
                 {
-                    parity = 0;
+                    parity = 1;
                 }
                 else
                 {
-                    parity = 1;
+                    parity = 0;
                 }
             }
 

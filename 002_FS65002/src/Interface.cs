@@ -584,7 +584,7 @@ namespace FS6500_2
             ischecked = ((CheckBox)sender).Checked;
             tabIndex = ((CheckBox)sender).TabIndex;
 
-            regIndex = tabIndex / this.writeRegsParameters.nbBitsWrite;
+            regIndex = tabIndex / this.statusParams.length;
 
             // Status buttons are disabled, so this runs only when code changes Checked. Text turns
             // white on the black checked background and black otherwise.
@@ -768,7 +768,9 @@ namespace FS6500_2
                 for (; idx < this.readRegsParameters.nbRegsRead; idx++)
                 {
                     int newIdx = 0;
-                    newIdx = this.regsReadOrder.ElementAt(idx);
+                    // Register idx takes the labels of the node whose order entry is idx, as its
+                    // name did.
+                    newIdx = this.regsReadOrder.IndexOf(idx);
 
                     // need to allocate the space first
                     if (this.regsRead.ElementAt(idx).bits == null)
@@ -778,13 +780,13 @@ namespace FS6500_2
                         this.regsRead.ElementAt(idx).bits = new List<string>();
                     }
 
-                    if (nodeList.Item(idx) != null)
+                    if (nodeList.Item(newIdx) != null)
                     {
                         this.regsRead.ElementAt(idx).bits.Add(nodeList.Item(newIdx)["bit" + Convert.ToString(j)].InnerXml);
                     }
                     else
                     {
-                        // When there is no bits node at position idx, the register gets N/A
+                        // When there is no bits node at position newIdx, the register gets N/A
                         // labels, which still gives CreateRegsRead nbBitsRead entries.
                         this.regsRead.ElementAt(idx).bits.Add("N/A");
                     }
@@ -927,7 +929,8 @@ namespace FS6500_2
                 for (; idx < this.writeRegsParameters.nbRegsWrite; idx++)
                 {
                     int newIdx = 0;
-                    newIdx = this.regsWriteOrder.ElementAt(idx);
+                    // As for the read labels, the node whose order entry is idx.
+                    newIdx = this.regsWriteOrder.IndexOf(idx);
 
                     // need to allocate the space first
                     if (this.regsWrite.ElementAt(idx).bits == null)
@@ -935,14 +938,14 @@ namespace FS6500_2
                         this.regsWrite.ElementAt(idx).bits = new List<string>();
                     }
 
-                    if (nodeList.Item(idx) != null)
+                    if (nodeList.Item(newIdx) != null)
                     {
                         this.regsWrite.ElementAt(idx).bits.Add(nodeList.Item(newIdx)["bit" + Convert.ToString(j)].InnerXml);
                     }
                     else
                     {
                         // N/A labels keep nbBitsWrite entries for CreateRegsWrite when there is no
-                        // bits node at position idx.
+                        // bits node at position newIdx.
                         this.regsWrite.ElementAt(idx).bits.Add("N/A");
                     }
                 }
@@ -960,7 +963,7 @@ namespace FS6500_2
             // create an XML document
             XmlDocument xmlDoc = new XmlDocument();
             // Returns 1 when the status section is read completely and 0 otherwise. A failure
-            // part-way leaves statusParams and bits as far as they got.
+            // part-way leaves statusParams and bits as far as they got, but with length 0.
             int statusSuccess = 0;
 
             // read .XML configuration file
@@ -1011,6 +1014,8 @@ namespace FS6500_2
             catch (SystemException)
             {
                 statusSuccess = 0;
+                // No status buttons are built from a section that failed part-way.
+                this.statusParams.length = 0;
             }
             return statusSuccess;
         }
