@@ -81,15 +81,48 @@ namespace Tests
             Assert.Equal(3, App.WaitFor(() => app.Get(() => spi.groupBoxReceived.textBox.Lines.Length)));
             Assert.Equal(Convert.ToInt32(answer, 16).ToString(), app.Get(() => spi.groupBoxReceived.textBox.Lines[1]).Split('\t')[1]);
 
-            // 255 fits a byte and goes out without a message; 256 gets the wrong-value messages.
+            // 255 fits a byte and goes out without a message; 256 or no number, in any active box,
+            // gets the wrong-value messages and nothing goes out.
             mark = BoardLog.Mark();
             app.Begin(() => Send(spi.groupBoxNb, "255"));
             BoardLog.WaitFor(mark, "SPI word 0xFF42");
             app.Do(() => Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Modal));
-            app.Begin(() => Send(spi.groupBoxNb, "256"));
-            Assert.Equal("Please use correct DECimal value!", app.CloseMessageBox());
-            Assert.Equal("Incorrect number format!", app.CloseMessageBox());
-            BoardLog.WaitFor(mark, "SPI word 0xFF42", "SPI word 0x0042");
+            foreach (string[] values in new[] { new[] { "256" }, new[] { "x" }, new[] { "65", "256" } })
+            {
+                app.Begin(() => Send(spi.groupBoxNb, values));
+                Assert.Equal("Please use correct DECimal value!", app.CloseMessageBox());
+                Assert.Equal("Incorrect number format!", app.CloseMessageBox());
+            }
+            Thread.Sleep(300);
+            Assert.Single(BoardLog.Since(mark));
+
+            // One box takes 0..255 too; four boxes make one unsigned number.
+            GroupBoxConfigSPI config = conv.tabPageSPI.groupBoxConfig;
+            try
+            {
+                app.Begin(() => { config.comboLength.SelectedIndex = 0; Send(spi.groupBoxNb, "65"); });
+                BoardLog.WaitFor(mark, "data (mode 1): 41, echoed");
+                app.Do(() =>
+                {
+                    Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Modal);
+                    config.comboLength.SelectedIndex = 3;
+                    Send(spi.groupBoxNb, "200", "0", "0", "1");
+                    Assert.Contains("C8000001\t3355443201\t", spi.groupBoxSent.textBox.Text);
+                });
+            }
+            finally
+            {
+                app.Do(() => config.comboLength.SelectedIndex = 1);
+            }
+
+            // A word cut across two reads waits for its last byte.
+            mark = BoardLog.Mark();
+            app.Do(() => { App.Click(spi.groupBoxReceived.buttonClear); app.com.SendBytes(new byte[] { 0x12, 0x34, 0x56 }); });
+            BoardLog.WaitFor(mark, "12-34-56, echoed");
+            Thread.Sleep(200);
+            app.Do(() => app.com.SendBytes(new byte[] { 0x78 }));
+            Assert.Equal(4, App.WaitFor(() => app.Get(() => spi.groupBoxReceived.textBox.Lines.Length)));
+            Assert.Equal(new[] { "4660", "22136" }, app.Get(() => spi.groupBoxReceived.textBox.Lines.Skip(1).Take(2).Select(l => l.Split('\t')[1]).ToArray()));
         }
 
         [Fact]
@@ -195,6 +228,14 @@ namespace Tests
                 });
                 BoardLog.WaitFor(mark, "data (mode 2): 48-69, echoed");
                 Assert.True(App.WaitFor(() => app.Get(() => uart.groupBoxReceived.textBox.Text.EndsWith("48\t72\tH\t1001000\n69\t105\ti\t1101001\n"))));
+
+                // A character that does not fit a byte sends nothing.
+                int sent = BoardLog.Mark();
+                app.Begin(() => { uart.groupBoxString.textBoxString.Text = "H\u20AC"; App.Click(uart.groupBoxString.buttonSend); });
+                Assert.Equal("Please use characters with codes 0 to 255!", app.CloseMessageBox());
+                Thread.Sleep(300);
+                Assert.Empty(BoardLog.Since(sent));
+                Assert.EndsWith("i\t1101001\n", app.Get(() => uart.groupBoxSent.textBox.Text));
             }
             finally
             {
@@ -270,6 +311,11 @@ namespace Tests
                 seqTab.groupBoxSeq2.textBox.Text = "0600";
                 App.Click(seqTab.buttonActivate);
             });
+            // The trigger light changes on the UI thread, as the tab does.
+            int uiThread = app.Get(() => Thread.CurrentThread.ManagedThreadId);
+            int changedOn = 0;
+            EventHandler changed = (s, e) => changedOn = Thread.CurrentThread.ManagedThreadId;
+            seqTab.labelTrigger.BackColorChanged += changed;
             try
             {
                 // The pin rises, as the board reports it after a toggle from the hidden IOs tab.
@@ -277,9 +323,11 @@ namespace Tests
                 app.Do(() => App.Click(toggle));
                 BoardLog.WaitFor(mark, "frame 41: 3 1 0 0", "frame 1: 1 2 3 4", "SPI word 0x0600");
                 Assert.Equal(DefaultConfig.TABPAGE_INDEX_SPI, App.WaitFor(() => app.Get(() => conv.tabControl.SelectedIndex), 3000));
+                Assert.Equal(uiThread, changedOn);
             }
             finally
             {
+                seqTab.labelTrigger.BackColorChanged -= changed;
                 app.Do(() => App.Click(seqTab.buttonActivate));
             }
         }

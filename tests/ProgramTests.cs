@@ -97,22 +97,22 @@ namespace Tests
         [Fact]
         public void ReadShowsTheTickedRegistersAndTheStatusAsBits()
         {
-            // Status (register 0) 0x81 and register 2 0x3C are written over SPI first, and their
-            // replies handled before the Read queues its register.
+            // Status (register 0) 0x81 and registers 1 and 2 0xA5 and 0x3C are written over SPI
+            // first, and their replies handled before the Read queues its registers.
             int mark = BoardLog.Mark();
-            app.Do(() => app.com.SendBytes(new byte[] { 0x80, 0x81, 0x84, 0x3C }));
-            BoardLog.WaitFor(mark, "write address 0", "write address 2");
+            app.Do(() => app.com.SendBytes(new byte[] { 0x80, 0x81, 0x82, 0xA5, 0x84, 0x3C }));
+            BoardLog.WaitFor(mark, "write address 0", "write address 1", "write address 2");
             Thread.Sleep(300);
             mark = BoardLog.Mark();
             app.Do(() =>
             {
                 interf.tabControlRead.SelectedIndex = 0;
-                Tick(interf.regsRead, 2);
+                Tick(interf.regsRead, 1, 2);
                 App.Click(interf.commonButtonsRead.buttonSend);
             });
-            string[] lines = BoardLog.WaitFor(mark, "SPI word 0x0400: read address 2");
-            Assert.Single(lines);
-            Assert.True(App.WaitFor(() => app.Get(() => Bits(interf.regsRead[2].buttons) == "00111100" && Bits(interf.regStatus.buttons) == "10000001")));
+            string[] lines = BoardLog.WaitFor(mark, "SPI word 0x0200: read address 1", "SPI word 0x0400: read address 2");
+            Assert.Equal(2, lines.Length);
+            Assert.True(App.WaitFor(() => app.Get(() => Bits(interf.regsRead[1].buttons) == "10100101" && Bits(interf.regsRead[2].buttons) == "00111100" && Bits(interf.regStatus.buttons) == "10000001")));
         }
 
         [Fact]

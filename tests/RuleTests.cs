@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using Converter;
 using FS6500_2;
@@ -47,7 +48,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RepliesPairWithTheLastQueuedRegister()
+        public void RepliesPairWithTheFirstQueuedRegister()
         {
             COMlayer layer = interf.comLayer;
             app.Do(() =>
@@ -55,19 +56,21 @@ namespace Tests
                 layer.regSendBuffer.Clear();
                 layer.regSendBufferRegType.Clear();
 
-                // Last queued first; the status is bits 15..8 of every two-byte reply.
+                // Replies come in send order; the status is bits 15..8 of every two-byte reply.
                 layer.regSendBuffer.AddRange(new[] { 3, 4 });
                 layer.regSendBufferRegType.AddRange("rr");
                 layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x34, 0x12 }));
-                Assert.Equal(0x1234UL, interf.regsRead[4].regState);
+                Assert.Equal(0x1234UL, interf.regsRead[3].regState);
                 Assert.Equal(0x12UL, interf.regStatus.regState);
-                Assert.Equal(new[] { 3 }, layer.regSendBuffer);
+                Assert.Equal(new[] { 4 }, layer.regSendBuffer);
+                layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x78, 0x56 }));
+                Assert.Equal(0x5678UL, interf.regsRead[4].regState);
 
                 // A write's reply only takes its entry off.
-                layer.regSendBuffer.Add(2);
-                layer.regSendBufferRegType.Add('w');
+                layer.regSendBuffer.AddRange(new[] { 2, 3 });
+                layer.regSendBufferRegType.AddRange("wr");
                 layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x00, 0x56 }));
-                Assert.Equal(0x1234UL, interf.regsRead[4].regState);
+                Assert.Equal(0x1234UL, interf.regsRead[3].regState);
                 Assert.Equal(0x56UL, interf.regStatus.regState);
                 Assert.Equal(new[] { 3 }, layer.regSendBuffer);
 
@@ -76,7 +79,7 @@ namespace Tests
                 layer.ConverterReceived(null, new RxEventArgs(new byte[] { 0x00, 0x00 }));
                 Assert.Empty(layer.regSendBuffer);
                 Assert.Empty(layer.regSendBufferRegType);
-                Assert.Equal(0x1234UL, interf.regsRead[4].regState);
+                Assert.Equal(0x5678UL, interf.regsRead[4].regState);
 
                 // More than 256 still pending after a reply: both are cleared.
                 layer.regSendBuffer.AddRange(Enumerable.Repeat(0, 257));
@@ -189,6 +192,23 @@ namespace Tests
             frame = new COM.message { id = 70, byte2 = 0x08 };
             Assert.Equal(2048U, com.GetInt(frame));
             Assert.Equal(1.65, com.GetVoltage(frame), 5);
+            Assert.Equal(1.5, com.GetDouble(new COM.message { byte0 = 0x3F, byte1 = 0xC0 }));
+
+            // A frame cut across two reads is joined: the board echoes these odd-sized pieces of
+            // its interface confirmation.
+            int mark = BoardLog.Mark();
+            try
+            {
+                app.Do(() => { com.conStatus = 4; com.SendBytes(new byte[] { 1, 1, 0 }); });
+                BoardLog.WaitFor(mark, "01-01-00, echoed");
+                Thread.Sleep(200);
+                app.Do(() => com.SendBytes(new byte[] { 0, 0, 2 }));
+                Assert.True(App.WaitFor(() => com.conStatus == 1));
+            }
+            finally
+            {
+                com.conStatus = 1;
+            }
         }
 
         [Fact]

@@ -256,7 +256,8 @@ namespace Converter
                             // Each instance key of a matching device adds its PortName, so the
                             // list can hold ports of devices that are not plugged in;
                             // RefreshListOfDevices keeps only those that SerialPort also reports.
-                            comports.Add((string)rk6.GetValue("PortName"));
+                            if (rk6 != null)
+                                comports.Add((string)rk6.GetValue("PortName"));
                         }
                     }
                 }
@@ -305,15 +306,13 @@ namespace Converter
 
         private void buttonSetPort_Click(object sender, EventArgs e)
         {
-            if (listPorts.Text != String.Empty)
+            if (listPorts.SelectedItem != null)
             {
                 string temp = listPorts.SelectedItem.ToString();
                 // Re-reading the list drops ports that vanished since the dialog opened, so the
                 // chosen name is checked against current ports before opening.
                 RefreshListOfDevices(); // it is required to avoid the condition that the selected item was removed and the combo box has only 1 item
-                // FindString matches by prefix, so a name that starts the same as another port can
-                // still be found.
-                int index = listPorts.FindString(temp, -1);
+                int index = listPorts.FindStringExact(temp, -1);
                 if (index != -1)
                 {
                     portName = temp;
@@ -388,9 +387,16 @@ namespace Converter
 
             /*--------CONFIGURATION--------*/
 
+            // Bytes kept from the last read wait for the rest of their frame; if they and the new
+            // bytes begin no valid frame, they are dropped and the new bytes are parsed alone.
+            int kept = dataRxBuffer.Count;
             foreach (var newByte in newBytes)
             {
                 dataRxBuffer.Add(newByte);
+            }
+            if (kept > 0 && dataRxBuffer.Count >= 6 && !CheckFrame(new message { id = dataRxBuffer[0], byte0 = dataRxBuffer[1], byte1 = dataRxBuffer[2], byte2 = dataRxBuffer[3], byte3 = dataRxBuffer[4], chsum = dataRxBuffer[5] }))
+            {
+                dataRxBuffer.RemoveRange(0, kept);
             }
 
 
@@ -398,8 +404,7 @@ namespace Converter
             {
 
                 // Integer division, so a trailing partial frame (e.g. 8 bytes gives 1 frame, 2
-                // bytes left) is not parsed here, and it is dropped by the Clear at the end of
-                // this handler.
+                // bytes left) is not parsed here; it waits in the buffer for the rest of its bytes.
                 nbOfValidMsg = (dataRxBuffer.Count / 6);
 
                 for(int ii=0; ii < nbOfValidMsg; ii++)
@@ -425,13 +430,17 @@ namespace Converter
                 }
             }
 
+            // Parsed frames leave the buffer and a cut frame after them stays for the next read,
+            // unless the data path below takes the bytes.
+            int consumed = nbOfValidMsg * 6;
 
             // Bytes reach this data path only when no frame was processed, the port is open and
-            // the converter has confirmed the interface (conStatus 1). Before that, non-frame
-            // bytes are just discarded.
+            // the converter has confirmed the interface (conStatus 1). Before that, bytes are
+            // only taken as frames.
             if (!msgProcessed && connected && conStatus == 1)
             {
                 int frameLength = 0;
+                consumed = dataRxBuffer.Count;
 
                 switch (config.activeInterface)
                 {
@@ -449,8 +458,9 @@ namespace Converter
                 {
                     case 1:
                         {
-                            // First pass over received bytes, to get them in HEX
-                            for (int i = 0, j = (dataRxBuffer.Count - 1); j >= 0; i = i + jump, j = j - jump)
+                            // First pass over received bytes, to get them in HEX. j is the last byte
+                            // of the word starting at i, so only whole words are read, in order.
+                            for (int i = 0, j = jump - 1; j < dataRxBuffer.Count; i = i + jump, j = j + jump)
                             {
                                 switch (frameLength)
                                 {
@@ -495,6 +505,8 @@ namespace Converter
                                         break;
                                 }
                             }
+                            // A cut word stays for the next read.
+                            consumed = dataRxBuffer.Count - dataRxBuffer.Count % jump;
                         }
                         break;
 
@@ -514,9 +526,7 @@ namespace Converter
                         break;
                 }
             }
-            // The buffer is emptied after every read, so frames are only recognised when all six
-            // bytes arrive in one DataReceived event.
-            dataRxBuffer.Clear();
+            dataRxBuffer.RemoveRange(0, consumed);
 
         }
 
@@ -975,7 +985,7 @@ namespace Converter
         internal double GetDouble(message msg)
         {
             double value = 0;
-            value = BitConverter.ToDouble(new byte[] { msg.byte3, msg.byte2, msg.byte1, msg.byte0 }, 0);
+            value = BitConverter.ToSingle(new byte[] { msg.byte3, msg.byte2, msg.byte1, msg.byte0 }, 0);
             return value;
         }
         internal UInt32 GetInt(message msg)

@@ -111,7 +111,7 @@ namespace Converter
 
             foreach (GroupBoxNumbers b in groupBoxesNumbers)
             {
-                if (cpt == length) break;
+                if (cpt > length) break;
                 cpt++;
 
                 if (b.textBoxDEC.Text.Length == 0)
@@ -120,9 +120,8 @@ namespace Converter
                 }
                 else
                 {  
-                    decValue = Convert.ToInt32(b.textBoxDEC.Text);                
-                    // Upper bound is 1 << (length * 8), e.g. length 1 allows 0-255.
-                    if (decValue >= 0 && decValue < 1 << length * 8)
+                    // Each box holds one byte, 0-255.
+                    if (Int32.TryParse(b.textBoxDEC.Text, out decValue) && decValue >= 0 && decValue < 1 << 8)
                     {
                         b.textBoxHEX.Text = decValue.ToString("X2");
                         b.SetComboASCII(Convert.ToByte(decValue));
@@ -145,21 +144,23 @@ namespace Converter
                 {
                     try
                     {
-                        // A failed conversion shows a message and leaves that byte at 0, so the
-                        // loop keeps going.
+                        // A failed conversion shows a message and nothing is sent.
                         send[cpt] = Convert.ToByte(b.textBoxDEC.Text);
                     }
                     catch (OverflowException)
                     {
                         MessageBox.Show("Incorrect number format!");
+                        return;
                     }
                     catch (FormatException)
                     {
                         MessageBox.Show("Incorrect number format!");
+                        return;
                     }
                     catch (ArgumentNullException)
                     {
                         MessageBox.Show("Incorrect number format!");
+                        return;
                     }
 
                     HEX += b.textBoxHEX.Text;
@@ -175,9 +176,8 @@ namespace Converter
 
                 {
                     long tmp;
-                    // Int32.Parse limits the concatenated hex to 8 digits; more digits throw
-                    // OverflowException.
-                    tmp = Int32.Parse(HEX, NumberStyles.HexNumber);
+                    // Up to four boxes give at most 8 hex digits, which Int64 reads as a positive value.
+                    tmp = Int64.Parse(HEX, NumberStyles.HexNumber);
                     DEC = tmp.ToString();
                     BIN = System.Convert.ToString(tmp, 2);
                     

@@ -57,12 +57,17 @@ namespace Converter
 			// character count.
 			byte[] stringToSend = new byte[textBoxString.TextLength];
 
+			if (textBoxString.Text.Any(c => c > 255))
+			{
+				MessageBox.Show("Please use characters with codes 0 to 255!");
+				return;
+			}
+
 			// display chars and their hex and bin representation in tab 'String to send' en stock it un byte array
 
 			for (int i = 0; i < textBoxString.TextLength; i++)
 			{
-				// Convert.ToByte on a char throws OverflowException for any character above 255,
-				// which stops the whole send before anything is sent.
+				// Every character fits a byte, as checked above.
 				stringToSend[i] = Convert.ToByte(textBoxString.Text.ElementAt(i));
 
 				string hex = stringToSend[i].ToString("X2");

@@ -238,15 +238,19 @@ namespace Converter
                 // fires, while old 0 and new 0 does not.
                 if (GPIOstateOld != GPIOstate && GPIOstate == 0)
                 {
-                    //visualization
-                    if (labelTrigger.BackColor == Color.Green)
+                    //visualization, on the UI thread like the tab switch below
+                    MethodInvoker toggle = delegate
                     {
-                        labelTrigger.BackColor = Color.Red;
-                    }
-                    else
-                    {
-                        labelTrigger.BackColor = Color.Green;
-                    }
+                        if (labelTrigger.BackColor == Color.Green)
+                        {
+                            labelTrigger.BackColor = Color.Red;
+                        }
+                        else
+                        {
+                            labelTrigger.BackColor = Color.Green;
+                        }
+                    };
+                    if (labelTrigger.InvokeRequired) labelTrigger.Invoke(toggle); else toggle();
 
                     // Sending happens only while the Start/Stop toggle button is pressed in.
                     if (buttonActivate.Checked)
@@ -291,17 +295,21 @@ namespace Converter
             //Rising edge
             else if (GPIOstateOld != GPIOstate && GPIOstate == 1)
             {
-                //visualization
-                if (labelTrigger.BackColor == Color.Green)
+                //visualization, on the UI thread like the tab switch below
+                MethodInvoker toggle = delegate
                 {
-                    // This branch runs for any triggEvent other than 0, and only on a change to
-                    // exactly 1.
-                    labelTrigger.BackColor = Color.Red;
-                }
-                else
-                {
-                    labelTrigger.BackColor = Color.Green;
-                }
+                    if (labelTrigger.BackColor == Color.Green)
+                    {
+                        // This branch runs for any triggEvent other than 0, and only on a change
+                        // to exactly 1.
+                        labelTrigger.BackColor = Color.Red;
+                    }
+                    else
+                    {
+                        labelTrigger.BackColor = Color.Green;
+                    }
+                };
+                if (labelTrigger.InvokeRequired) labelTrigger.Invoke(toggle); else toggle();
 
                 //Rising edge
                 if (buttonActivate.Checked)

@@ -80,18 +80,19 @@ namespace FS6500_2
 
             lock (sendBufferLock)
             {
+                // Replies come in send order, so each is paired with the oldest pending command.
                 // If the list lengths differ, the pairing is lost, so both lists are dropped
                 // instead of matched.
                 if ((regSendBuffer.Count > 0) && (regSendBuffer.Count == regSendBufferRegType.Count))
                 {
-                    index = regSendBuffer.Last<int>();
-                    if (regSendBufferRegType.Last<char>() == 'r')
+                    index = regSendBuffer.First<int>();
+                    if (regSendBufferRegType.First<char>() == 'r')
                     {
                         interf.regsRead.ElementAt<RegRead>(index).regState = cmdWord;
                     }
 
-                    regSendBuffer.RemoveAt(regSendBuffer.Count - 1);
-                    regSendBufferRegType.RemoveAt(regSendBufferRegType.Count - 1);
+                    regSendBuffer.RemoveAt(0);
+                    regSendBufferRegType.RemoveAt(0);
                 }
                 else
                 {
