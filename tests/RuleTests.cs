@@ -128,8 +128,9 @@ namespace Tests
             app.Do(() =>
             {
                 Interface loaded = new Form1().interf;
-                loaded.loadRegsRead(path);
-                loaded.loadRegsWrite(path);
+                loaded.CreateInterface(path);
+                loaded.automaticRefresh.timerRefresh.Stop();
+                loaded.automaticRefresh.timerRefreshGUI.Stop();
                 Assert.Equal("R_CTRL_2", loaded.regsRead[0].name[0]);
                 Assert.Equal(2U, loaded.regsRead[0].address);
                 Assert.Equal("R_FLAGS", loaded.regsRead[1].name[0]);
@@ -139,6 +140,12 @@ namespace Tests
                 Assert.Equal("A7", loaded.regsRead[2].bits[0]);
                 Assert.Equal(new[] { "W_CTRL_2", "W_FLAGS", "W_CTRL_1" }, loaded.regsWrite.Take(3).Select(r => r.name[0]));
                 Assert.Equal(new[] { "B7", "F7", "A7" }, loaded.regsWrite.Take(3).Select(r => r.bits[0]));
+                // Help, read-only bits and initial write bits go with the name too.
+                Assert.Equal("Control 2, bit 7", loaded.regsRead[0].bitsHelp[0]);
+                Assert.Equal("Flag, bit 7", loaded.regsWrite[1].bitsHelp[0]);
+                Assert.Equal(new[] { true, true, true, true, false, false, false, false }, loaded.regsRead[0].bitEnabled);
+                Assert.False(loaded.regsWrite[0].buttons[7].Enabled);
+                Assert.Equal("00000101", ProgramTests.Bits(loaded.regsWrite[2].buttons));
                 Assert.Equal(3, loaded.readRegsParameters.nbRegsReadOnTabPage);
             });
         }

@@ -1039,8 +1039,8 @@ namespace FS6500_2
             XmlNode root = xmlDoc.DocumentElement;
 
             // Reversed like the bit labels so that bitsHelp[k] lines up with buttons[k]; with 8
-            // bits, bitsHelp[0] comes from bitHelp7. Help nodes are taken by file position idx,
-            // without the order list.
+            // bits, bitsHelp[0] comes from bitHelp7. Register idx takes the help of the node whose
+            // order entry is idx, as its name and bit labels did.
             for (int j = Convert.ToInt16(this.readRegsParameters.nbBitsRead) - 1; j >= 0; j--)
             {
                 idx = 0;
@@ -1057,9 +1057,9 @@ namespace FS6500_2
                         this.regsRead.ElementAt(idx).bitsHelp = new List<string>();
                     }
 
-                    if (nodeList.Item(idx) != null)
+                    if (nodeList.Item(this.regsReadOrder.IndexOf(idx)) != null)
                     {
-                        this.regsRead.ElementAt(idx).bitsHelp.Add(nodeList.Item(idx)["bitHelp" + Convert.ToString(j)].InnerXml);
+                        this.regsRead.ElementAt(idx).bitsHelp.Add(nodeList.Item(this.regsReadOrder.IndexOf(idx))["bitHelp" + Convert.ToString(j)].InnerXml);
                     }
                     else
                     {
@@ -1125,9 +1125,9 @@ namespace FS6500_2
                         this.regsWrite.ElementAt(idx).bitsHelp = new List<string>();
                     }
 
-                    if (nodeList.Item(idx) != null)
+                    if (nodeList.Item(this.regsWriteOrder.IndexOf(idx)) != null)
                     {
-                        this.regsWrite.ElementAt(idx).bitsHelp.Add(nodeList.Item(idx)["bitHelp" + Convert.ToString(j)].InnerXml);
+                        this.regsWrite.ElementAt(idx).bitsHelp.Add(nodeList.Item(this.regsWriteOrder.IndexOf(idx))["bitHelp" + Convert.ToString(j)].InnerXml);
                     }
                     else
                     {
@@ -1347,10 +1347,10 @@ namespace FS6500_2
                 for (int i = 0; i < this.readRegsParameters.nbRegsRead; i++)
                 {
 
-                    // There is no N/A fallback. Every read register needs a bitEnabled node at
-                    // file position i with all bitEnabled0 to bitEnabledN-1 children, or the null
-                    // access throws. Only exactly 1 enables a bit.
-                    short enabled = Convert.ToInt16(nodeList.Item(i)["bitEnabled" + Convert.ToString(j)].InnerXml);
+                    // There is no N/A fallback. Every read register needs a bitEnabled node in the
+                    // node whose order entry is i, with all bitEnabled0 to bitEnabledN-1 children,
+                    // or the null access throws. Only exactly 1 enables a bit.
+                    short enabled = Convert.ToInt16(nodeList.Item(this.regsReadOrder.IndexOf(i))["bitEnabled" + Convert.ToString(j)].InnerXml);
 
                     if (enabled == 1)
                     {
@@ -1400,9 +1400,9 @@ namespace FS6500_2
                 for (int i = 0; i < this.writeRegsParameters.nbRegsWrite; i++)
                 {
 
-                    // Every write register needs a complete bitEnabled node at file position i.
-                    // There is no fallback.
-                    short enabled = Convert.ToInt16(nodeList.Item(i)["bitEnabled" + Convert.ToString(j)].InnerXml);
+                    // Every write register needs a complete bitEnabled node in the node whose
+                    // order entry is i. There is no fallback.
+                    short enabled = Convert.ToInt16(nodeList.Item(this.regsWriteOrder.IndexOf(i))["bitEnabled" + Convert.ToString(j)].InnerXml);
 
                     if (enabled == 1)
                     {
@@ -1438,7 +1438,7 @@ namespace FS6500_2
             XmlNode root = xmlDoc.DocumentElement;
 
             // With 8 bits, bitInitConfig0 sets buttons[7]. Every write register needs a complete
-            // bitInitConfig node at file position i.
+            // bitInitConfig node in the node whose order entry is i.
             for (int j = 0; j < Convert.ToInt16(this.writeRegsParameters.nbBitsWrite); j++)
             {
 
@@ -1449,7 +1449,7 @@ namespace FS6500_2
                 for (int i = 0; i < this.writeRegsParameters.nbRegsWrite; i++)
                 {
 
-                    short initConfig = Convert.ToInt16(nodeList.Item(i)["bitInitConfig" + Convert.ToString(j)].InnerXml);
+                    short initConfig = Convert.ToInt16(nodeList.Item(this.regsWriteOrder.IndexOf(i))["bitInitConfig" + Convert.ToString(j)].InnerXml);
 
                     // Setting Checked raises checkBoxWrite_CheckedChanged only when the value
                     // changes. That handler updates regState through SetBit and may trigger the
