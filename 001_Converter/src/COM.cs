@@ -125,9 +125,10 @@ namespace Converter
                     // With exactly one match the port is opened directly, without asking the user.
                     portName = listPorts.Items[0].ToString();
                     CreatePort();
-                    // conStatus 4 marks that configuration has been sent and the board's replies
-                    // are awaited; ProcessMessage moves it to 1, 5 and 6.
-                    conStatus = 4;
+                    // This state marks that configuration has been sent and the board's replies
+                    // are awaited; ProcessMessage moves it on through the UART and IO loading
+                    // states to connected.
+                    conStatus = DefaultConfig.COM_CON_STATUS_LOADING_CONFIG_0;
 
                     switch (config.activeInterface)
                     {
@@ -136,7 +137,7 @@ namespace Converter
                         case 3: SendConfigMessage(3, 2, 4, 6, 8); break;//IIC msg config, bytes are not valid, except ID for this first message
                         case 4: SendConfigMessage(4, 20, 40, 60, 80); break;//QUAD config
                     }
-                    // This blocks the calling thread for at least 40 ms per frame plus up to 2 s
+                    // This blocks the calling thread for at least 40 ms per frame plus up to 1 s
                     // of waiting, since every SendConfigMessage sleeps after writing.
                     SendCurrentConfigToConverter(); // Send all messages
                 }
@@ -147,7 +148,7 @@ namespace Converter
                     // The dialog is modal; buttonSetPort_Click opens the port and sets connected
                     // before it closes.
                     ChoosePortFromList();
-                    conStatus = 2;
+                    conStatus = DefaultConfig.COM_CON_STATUS_SELECTING_PORT;
                 }
             }
             return conStatus;
@@ -211,20 +212,20 @@ namespace Converter
             SendConfigMessage(101, 0, 0, 0, 0);
             // timeout is shared by both loops, so the two waits together last at most 100 × 10 ms
             // = 1 s of sleep.
-            while (conStatus == 4 && timeout < 100)
+            while (conStatus == DefaultConfig.COM_CON_STATUS_LOADING_CONFIG_0 && timeout < DefaultConfig.CONFIG_LOADING_SECURE_COUNTER)
             {
                 timeout++;
-                Thread.Sleep(10);
+                Thread.Sleep(DefaultConfig.TIMER_SLEEP_DURING_INIT_CONFIG);
             }
 
             // Rx data
             SendConfigMessage(102, 0, 0, 0, 0);
-            // This second loop only waits if the first ended with conStatus 5; otherwise its
-            // condition is already false.
-            while (conStatus == 5 && timeout < 100)
+            // This second loop only waits if the first ended in the UART loading state; otherwise
+            // its condition is already false.
+            while (conStatus == DefaultConfig.COM_CON_STATUS_LOADING_CONFIG_1 && timeout < DefaultConfig.CONFIG_LOADING_SECURE_COUNTER)
             {
                 timeout++;
-                Thread.Sleep(10);
+                Thread.Sleep(DefaultConfig.TIMER_SLEEP_DURING_INIT_CONFIG);
             }
 
             SendConfigMessage(100, 0, 0, 0, 0);
@@ -435,9 +436,9 @@ namespace Converter
             int consumed = nbOfValidMsg * 6;
 
             // Bytes reach this data path only when no frame was processed, the port is open and
-            // the converter has confirmed the interface (conStatus 1). Before that, bytes are
+            // the converter has confirmed the interface (connected state). Before that, bytes are
             // only taken as frames.
-            if (!msgProcessed && connected && conStatus == 1)
+            if (!msgProcessed && connected && conStatus == DefaultConfig.COM_CON_STATUS_CONNECTED)
             {
                 int frameLength = 0;
                 consumed = dataRxBuffer.Count;
@@ -541,9 +542,9 @@ namespace Converter
                     currConfMCU = msg.byte0;
                     if (currConfMCU == config.activeInterface)
                     {
-                        // conStatus 1 is what allows received SPI and UART data to be shown in
+                        // The connected state is what lets received SPI and UART data be shown in
                         // DataReceivedHandler.
-                        conStatus = 1; // Converter is connected
+                        conStatus = DefaultConfig.COM_CON_STATUS_CONNECTED;
                     }
                     else
                     {
@@ -600,11 +601,11 @@ namespace Converter
                     }
                     else
                     {
-                        // conStatus 5 releases the first wait loop in
-                        // SendCurrentConfigToConverter, whose condition is conStatus == 4.
+                        // The UART loading state releases the first wait loop in
+                        // SendCurrentConfigToConverter, which waits in the SPI loading state.
                         lock (threadLock)
                         {
-                            conStatus = 5;
+                            conStatus = DefaultConfig.COM_CON_STATUS_LOADING_CONFIG_1;
                         }
                         // A mismatching speed echo returns false, unlike the other settings, so
                         // the bytes of that read can fall through to the data path.
@@ -659,9 +660,9 @@ namespace Converter
                     {
                         lock (threadLock)
                         {
-                            // conStatus 6 releases the second wait loop in
-                            // SendCurrentConfigToConverter, whose condition is conStatus == 5.
-                            conStatus = 6;
+                            // The IO loading state releases the second wait loop in
+                            // SendCurrentConfigToConverter, which waits in the UART loading state.
+                            conStatus = DefaultConfig.COM_CON_STATUS_LOADING_CONFIG_2;
                         }
                         valid = true;
                     }
@@ -792,7 +793,7 @@ namespace Converter
         void CreatePort()
         {
             //Creating seriaport
-            serPort = new SerialPort(portName, COM_BAUD_RATE, Parity.Odd, COM_DATA_BITS, COM_STOP_BITS);
+            serPort = new SerialPort(portName, COM_BAUD_RATE, COM_PARITY, COM_DATA_BITS, COM_STOP_BITS);
             serPort.WriteBufferSize = 65536;
             //Open the Port Connection
             if (!serPort.IsOpen)
@@ -877,7 +878,7 @@ namespace Converter
             SendMessage(msg);
             // The 40 ms pause after each frame spaces the frames sent to the board;
             // SendConfigMessageFast is the same without it.
-            Thread.Sleep(40);
+            Thread.Sleep(DefaultConfig.COM_DELAY_BETWEEN_CONF_MSG);
         }
 
         internal void SendConfigMessageFast(byte ID, byte Byte0, byte Byte1, byte Byte2, byte Byte3)
@@ -931,7 +932,7 @@ namespace Converter
             msg.chsum = Convert.ToByte(sum);
 
             SendMessage(msg);
-            Thread.Sleep(40);
+            Thread.Sleep(DefaultConfig.COM_DELAY_BETWEEN_MSG);
         }
 
         internal void SendInt(byte ID, uint nb)
@@ -964,7 +965,7 @@ namespace Converter
             msg.chsum = Convert.ToByte(sum);
 
             SendMessage(msg);
-            Thread.Sleep(40);
+            Thread.Sleep(DefaultConfig.COM_DELAY_BETWEEN_MSG);
         }
 
 
@@ -979,7 +980,7 @@ namespace Converter
         public void SendBytes(byte[] bytesToSend)
         {
             serPort.Write(bytesToSend, 0, bytesToSend.Length);
-            Thread.Sleep(20);
+            Thread.Sleep(DefaultConfig.COM_DELAY_BETWEEN_COMMANDS);
         }
 
         internal double GetDouble(message msg)

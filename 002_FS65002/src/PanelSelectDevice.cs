@@ -62,7 +62,7 @@ namespace FS6500_2
                 interf.comInterface.ConverterReceived += new COM.ConverterReceivedHandler(interf.comLayer.ConverterReceived);
             }
 
-            if (interf.comInterface.ConnectToDevice() == 0)
+            if (interf.comInterface.ConnectToDevice() == DefaultConfig.COM_CON_STATUS_NOT_CONNECTED)
             {
                 labelStatus.Text = "No converter board found.";
                 return;
