@@ -61,7 +61,7 @@ namespace Converter
             layoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 25));
             layoutPanel.Dock = DockStyle.Fill;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DefaultConfig.AN_OUT_NB; i++)
             {
                 labels.Add(new Label());
             }
@@ -73,7 +73,7 @@ namespace Converter
             labels.ElementAt(3).Text = config.defaultTabPageIOsText.AN_OUT_3;
 
             //initialize the sliders
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DefaultConfig.AN_OUT_NB; i++)
             {
                 sliders.Add(new TrackBar());
                 sliders.ElementAt(i).Minimum = 0; //the minimum value for the slider is 0

@@ -24,7 +24,7 @@ namespace Converter
             this.config = config;
             // Holds the starting state of each of the nine pins, indexed by pin number and taken
             // from the configured defaults.
-            GPIOstate = new byte[9];
+            GPIOstate = new byte[DefaultConfig.GPIOS_NB];
             
             labels = new List<Label>();
             textBoxes = new List<TextBox>();
@@ -68,7 +68,7 @@ namespace Converter
             layoutPanel.Dock = DockStyle.Fill;                        
 
             //Labels
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < DefaultConfig.GPIOS_NB; i++)
             {
                 labels.Add(new Label());
             }
@@ -83,7 +83,7 @@ namespace Converter
             labels.ElementAt(8).Text = config.defaultTabPageIOsText.GPIO_8;            
 
             //TextBoxes            
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < DefaultConfig.GPIOS_NB; i++)
             {
                 textBoxes.Add(new TextBox());
                 textBoxes.ElementAt(i).Text = "";
@@ -92,7 +92,7 @@ namespace Converter
             }
 
             //Buttons
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < DefaultConfig.GPIOS_NB; i++)
             {
                 buttons.Add(new Button());
                 buttons.ElementAt(i).Text = "Toggle IO";
@@ -102,7 +102,7 @@ namespace Converter
             }
 
             //ComboBoxes
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < DefaultConfig.GPIOS_NB; i++)
             {
                 combos.Add(new ComboBox());
                 // Item order fixes the mapping: index 0 is "IN" and index 1 is "OUT".
@@ -136,19 +136,19 @@ namespace Converter
             // Pin 8 is the fifth pin of the right half, so it takes row 4 in column 4.
             layoutPanel.Controls.Add(labels.ElementAt(8), 4, 4);
 
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < DefaultConfig.GPIOS_NB; i++)
             {
                 // Pin i goes to column 1 when i < 4, otherwise column 5. Its row is i or i - 4;
                 // for example, pin 6 lands at column 5, row 2.
                 layoutPanel.Controls.Add(combos.ElementAt(i), i < 4 ? 1 : 5, i < 4 ? i : i - 4);
             }
 
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < DefaultConfig.GPIOS_NB; i++)
             {
                 layoutPanel.Controls.Add(textBoxes.ElementAt(i), i < 4 ? 2 : 6, i < 4 ? i : i - 4);
             }
 
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < DefaultConfig.GPIOS_NB; i++)
             {
                 layoutPanel.Controls.Add(buttons.ElementAt(i), i < 4 ? 3 : 7, i < 4 ? i : i - 4);
             }

@@ -168,9 +168,9 @@ namespace Converter{
             logSheet.Name = "Converter_log";
             dataSheet.Name = "Log_data";
 
-            dataSheet.Cells[1, "A"] = "Firmware:";
-            dataSheet.Cells[2, "A"] = "TimeDate:";
-            dataSheet.Cells[1, "B"] = "0.9";
+            dataSheet.Cells[1, "A"] = DefaultConfig.EXCEL_PARAMETER1;
+            dataSheet.Cells[2, "A"] = DefaultConfig.EXCEL_PARAMETER2;
+            dataSheet.Cells[1, "B"] = DefaultConfig.firmwareVs;
             dataSheet.Cells[2, "B"] = System.DateTime.Now.ToString(@"MM\/dd\/yyyy h\:mm tt");
 
             int i = 0;

@@ -67,13 +67,13 @@ namespace Converter{
 
             // The loop bounds assume the group boxes hold at least nine buttons and combos and
             // four sliders, each with its index stored in Tag.
-            for(int i=0; i<9; i++){
+            for(int i=0; i<DefaultConfig.GPIOS_NB; i++){
                 groupBoxGPIOs.buttons.ElementAt(i).Click += new EventHandler(ButtonGPIO_Click);
                 groupBoxGPIOs.combos.ElementAt(i).SelectedIndexChanged += new System.EventHandler(ComboGPIO_SelectedIndexChanged);
             }
 
             //sliders
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DefaultConfig.AN_OUT_NB; i++)
             {
                 groupBoxAnOUT.sliders.ElementAt(i).MouseUp += new MouseEventHandler(TrackBar_MouseUp);
             }

@@ -282,12 +282,12 @@ namespace Converter
                         {
                             tabControlRef.Invoke((MethodInvoker)delegate {
                                 // Running on the UI thread
-                                tabControlRef.SelectedIndex = 0;    //set to SPI tab
+                                tabControlRef.SelectedIndex = DefaultConfig.TABPAGE_INDEX_SPI;
                             });
                         }
                         else
                         {
-                            tabControlRef.SelectedIndex = 0;    //set to SPI tab
+                            tabControlRef.SelectedIndex = DefaultConfig.TABPAGE_INDEX_SPI;
                         }
                     }
                 }
@@ -335,12 +335,12 @@ namespace Converter
                     {
                         tabControlRef.Invoke((MethodInvoker)delegate {
                             // Running on the UI thread
-                            tabControlRef.SelectedIndex = 0;    //set to SPI tab
+                            tabControlRef.SelectedIndex = DefaultConfig.TABPAGE_INDEX_SPI;
                         });
                     }
                     else
                     {
-                        tabControlRef.SelectedIndex = 0;    //set to SPI tab
+                        tabControlRef.SelectedIndex = DefaultConfig.TABPAGE_INDEX_SPI;
                     }
                 }
             }
