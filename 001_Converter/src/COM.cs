@@ -1204,9 +1204,9 @@ namespace Converter
             }
 
             // Values above Int64.MaxValue make Convert.ToInt64 throw before anything is sent.
-            Int64 hopp = Convert.ToInt64(nbToSend);
+            Int64 nbValue = Convert.ToInt64(nbToSend);
 
-            nbInHex += (hopp.ToString("X2")); //  For uppercase ¨H¨.
+            nbInHex += (nbValue.ToString("X2")); //  For uppercase ¨H¨.
 
             // The hex text is padded to whole bytes, e.g. "ABC" becomes "0ABC".
             if ((nbInHex.Count()) % 2 == 1)
@@ -1214,8 +1214,8 @@ namespace Converter
                 nbInHex = "0" + nbInHex;
             }
 
-            nbInDecimal = hopp.ToString();
-            nbInBin = (Convert.ToString(hopp, 2));
+            nbInDecimal = nbValue.ToString();
+            nbInBin = (Convert.ToString(nbValue, 2));
 
             char[] charArray = revAsChar.ToCharArray();
             Array.Reverse(charArray);
@@ -1263,16 +1263,16 @@ namespace Converter
                 }
                 nbCounter++;
 
-                Int64 hopp = Convert.ToInt64(nb);
-                nbInHex += (hopp.ToString("X2")); //  For uppercase ¨H¨.
+                Int64 nbValue = Convert.ToInt64(nb);
+                nbInHex += (nbValue.ToString("X2")); //  For uppercase ¨H¨.
 
                 if ((nbInHex.Count()) % 2 == 1)
                 {
                     nbInHex = "0" + nbInHex;
                 }
 
-                nbInDecimal = hopp.ToString();
-                nbInBin = (Convert.ToString(hopp, 2));
+                nbInDecimal = nbValue.ToString();
+                nbInBin = (Convert.ToString(nbValue, 2));
 
                 char[] charArray = revAsChar.ToCharArray();
                 Array.Reverse(charArray);

@@ -24,7 +24,7 @@ namespace Converter
 		internal ComboBox comboPeriod;
 		internal CheckBox buttonPeriod;
 		internal System.Timers.Timer timerRefresh;
-		internal Label label0;
+		internal Label labelRecent;
 		internal COM comInterface;
 
 		internal GroupBoxSequence(System.Drawing.Size formSize)
@@ -136,11 +136,11 @@ namespace Converter
 			listViewFiles.View = View.List;
 			listViewFiles.DoubleClick += new EventHandler(listViewFiles_DoubleClick);
             
-            label0 = new Label();
-            label0.Text = "Recent";
+            labelRecent = new Label();
+            labelRecent.Text = "Recent";
 
 			//Add controls to TableLayoutPanel
-			layoutPanel.Controls.Add(label0, 0, 0);
+			layoutPanel.Controls.Add(labelRecent, 0, 0);
 			layoutPanel.Controls.Add(listViewFiles,0,1);
 			layoutPanel.Controls.Add(textBox, 1, 0);
 			layoutPanel.SetColumnSpan(textBox, 3);

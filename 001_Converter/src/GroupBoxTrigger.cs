@@ -11,9 +11,9 @@ namespace Converter
 	class GroupBoxTrigger : GroupBox
 	{
 		internal TableLayoutPanel layoutPanel;
-		internal Label label1;
-		internal Label label2;
-		internal Label label3;
+		internal Label labelGPIO;
+		internal Label labelEvent;
+		internal Label labelSequence;
 
 		internal DefaultConfig config;
 		internal ComboBox comboGPIO;
@@ -24,15 +24,15 @@ namespace Converter
 		{
 			this.config = config;
 
-			label1 = new Label();
-			label1.Text = "GPIO to trigger on:";
+			labelGPIO = new Label();
+			labelGPIO.Text = "GPIO to trigger on:";
 
 
-			label2 = new Label();
-			label2.Text = "Event:";
+			labelEvent = new Label();
+			labelEvent.Text = "Event:";
 
-			label3 = new Label();
-			label3.Text = "Choose sequence:";
+			labelSequence = new Label();
+			labelSequence.Text = "Choose sequence:";
 
 			comboGPIO = new ComboBox();
 			// Item order fixes the index: index n is GPIO n, for 0 to 8.
@@ -71,9 +71,9 @@ namespace Converter
 			layoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 34));
 			layoutPanel.Dock = DockStyle.Fill;
 
-			layoutPanel.Controls.Add(label1,0, 0);
-			layoutPanel.Controls.Add(label2, 0, 1);
-			layoutPanel.Controls.Add(label3, 0, 2);
+			layoutPanel.Controls.Add(labelGPIO,0, 0);
+			layoutPanel.Controls.Add(labelEvent, 0, 1);
+			layoutPanel.Controls.Add(labelSequence, 0, 2);
 			layoutPanel.Controls.Add(comboGPIO, 1, 0);
 			layoutPanel.Controls.Add(comboEvent, 1, 1); 
 			layoutPanel.Controls.Add(comboSequence, 1, 2);

@@ -26,11 +26,11 @@ namespace Converter
             xmlDoc.Load(fileName); // Open the XML
 
             //param pass the needed parameters filename
-            XmlNodeList nodeLst2 = xmlDoc.GetElementsByTagName(param);
+            XmlNodeList nodeList = xmlDoc.GetElementsByTagName(param);
 
             // Only the first matching element is read. A missing element gives a null node and
             // throws, and text outside -32768..32767 throws OverflowException.
-            value = short.Parse(nodeLst2[0].InnerXml);
+            value = short.Parse(nodeList[0].InnerXml);
 
             return value;
         }
@@ -42,13 +42,13 @@ namespace Converter
             XmlDocument xmlDoc = new XmlDocument(); // Create an XmlDocument
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(fileName); // Open the XML
-            XmlNodeList nodeLst2 = xmlDoc.GetElementsByTagName(param);
+            XmlNodeList nodeList = xmlDoc.GetElementsByTagName(param);
 
-            for (int i = 0; i < nodeLst2.Count; i++)
+            for (int i = 0; i < nodeList.Count; i++)
             {
                 // InnerXml keeps child markup and escapes such as &amp;. A missing tag gives an
                 // empty list.
-                nameList.Add(nodeLst2[i].InnerXml);
+                nameList.Add(nodeList[i].InnerXml);
             }
 
             return nameList;

@@ -205,10 +205,10 @@ namespace FS6500_2
         /// added; any other mode returns 0. Example: 3 ones gives 0 with ODD_PARITY and 1 with
         /// EVEN_PARITY.
         /// </summary>
-        private int ComputeParity(int cmd, int nbOfOnes)
+        private int ComputeParity(int parityType, int nbOfOnes)
         {
             int parity = 0;
-            switch (cmd)
+            switch (parityType)
             {
                 case SPIcmdBits.ODD_PARITY:
                     if ((nbOfOnes % 2) == 0)

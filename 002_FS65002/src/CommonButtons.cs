@@ -282,14 +282,14 @@ namespace FS6500_2
                             UInt64 regLowByteWp0 = (cmd & 0b00000000000000000000000001000000) >> 6;
                             UInt64 regLowByteWp1 = (cmd & 0b00000000000000000000000000100000) >> 5;
                             UInt64 regLowByteWp2 = (cmd & 0b00000000000000000000000000010000) >> 4;
-                            UInt64 regLowByteWp0Not = 0;
+                            UInt64 regLowByteWp1Not = 0;
                             if (regLowByteWp1 == 1)
                             {
-                                regLowByteWp0Not = 0;
+                                regLowByteWp1Not = 0;
                             }
                             else
                             {
-                                regLowByteWp0Not = 1;
+                                regLowByteWp1Not = 1;
                             }
                             UInt64 regLowByteWp2Not = 0;
                             if (regLowByteWp2 == 1)
@@ -304,7 +304,7 @@ namespace FS6500_2
                             UInt64 regBankSwitchNot = regLowByteWp0; // Not differents value as not, not as not...
 
                             UInt64 maskToApply = (regLowByte << 7) | (regLowByteWp0 << 6) | (regLowByteWp1 << 5) | (regLowByteWp2 << 4) |
-                                (regLowByteWp0Not << 3) | (regLowByteWp2Not << 2) | (regBankSwitch << 1) | (regBankSwitchNot);
+                                (regLowByteWp1Not << 3) | (regLowByteWp2Not << 2) | (regBankSwitch << 1) | (regBankSwitchNot);
 
                             // The mask literal is 32 bits wide, so after this step only bits 8 to
                             // 31 of the earlier command remain above the new low byte.

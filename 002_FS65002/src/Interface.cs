@@ -1164,7 +1164,7 @@ namespace FS6500_2
         public void assignReadRegisters(string fileName)
         {
             int idx = 0; // counter
-            int limit = 0; // page breaker
+            int page = 0; // page index
 
             // create an XML document
             XmlDocument xmlDoc = new XmlDocument();
@@ -1185,7 +1185,7 @@ namespace FS6500_2
                 // index on that page. With 5 per page, register 7 goes on page 1, row 2. The page
                 // uses tabControlRead's count and the row uses readRegsParameters, so the two must
                 // be equal to keep rows inside the page.
-                limit = idx / this.tabControlRead.nbRegsReadOnTabPage;
+                page = idx / this.tabControlRead.nbRegsReadOnTabPage;
                 idx++;
 
                 // assigns CheckBoxes
@@ -1194,21 +1194,21 @@ namespace FS6500_2
                     // Column 0 holds the name label and columns 1 to nbBitsRead the bits, highest
                     // bit first. Column nbBitsRead + 1 holds the extra check box.
                     int column = j + 1;
-                    int row = idx - limit * this.readRegsParameters.nbRegsReadOnTabPage - 1;
-                    this.tabControlRead.tabPagesRead.ElementAt(limit).tableLayoutPanel.Controls.Add
+                    int row = idx - page * this.readRegsParameters.nbRegsReadOnTabPage - 1;
+                    this.tabControlRead.tabPagesRead.ElementAt(page).tableLayoutPanel.Controls.Add
 (this.regsRead.ElementAt(i).buttons.ElementAt(j), column, row);
                 }
 
                 // assigns Name Labels on the left side
-                this.tabControlRead.tabPagesRead.ElementAt(limit).tableLayoutPanel.Controls.Add
-(this.regsRead.ElementAt(i).regLabel, 0, idx - limit * this.readRegsParameters.nbRegsReadOnTabPage - 1);
+                this.tabControlRead.tabPagesRead.ElementAt(page).tableLayoutPanel.Controls.Add
+(this.regsRead.ElementAt(i).regLabel, 0, idx - page * this.readRegsParameters.nbRegsReadOnTabPage - 1);
 
                 // assigns Controls on the right side
-                this.tabControlRead.tabPagesRead.ElementAt(limit).tableLayoutPanel.Controls.Add
-(this.regsRead.ElementAt(i).checkBox, this.readRegsParameters.nbBitsRead + 1, idx - limit * this.readRegsParameters.nbRegsReadOnTabPage - 1);
+                this.tabControlRead.tabPagesRead.ElementAt(page).tableLayoutPanel.Controls.Add
+(this.regsRead.ElementAt(i).checkBox, this.readRegsParameters.nbBitsRead + 1, idx - page * this.readRegsParameters.nbRegsReadOnTabPage - 1);
 
                 // regIndexList records which regsRead entries sit on this page.
-                this.tabControlRead.tabPagesRead.ElementAt(limit).regIndexList.Add(i);
+                this.tabControlRead.tabPagesRead.ElementAt(page).regIndexList.Add(i);
             }
         }
 
@@ -1219,7 +1219,7 @@ namespace FS6500_2
         public void assignWriteRegisters(string fileName)
         {
             int idx = 0; // counter
-            int limit = 0; // page breaker
+            int page = 0; // page index
 
             // create an XML document
             XmlDocument xmlDoc = new XmlDocument();
@@ -1236,7 +1236,7 @@ namespace FS6500_2
                 idx = i;
                 // Same page and row arithmetic as the read side, with tabControlWrite giving the
                 // page size and writeRegsParameters the row.
-                limit = idx / this.tabControlWrite.nbRegsWriteOnTabPage;
+                page = idx / this.tabControlWrite.nbRegsWriteOnTabPage;
                 idx++;
                 // A register with enable false gets no controls but keeps its row position and its
                 // regIndexList entry, so its row stays empty.
@@ -1246,19 +1246,19 @@ namespace FS6500_2
                     // assigns CheckBoxes
                     for (int j = 0; j < this.writeRegsParameters.nbBitsWrite; j++)
                     {
-                        this.tabControlWrite.tabPagesWrite.ElementAt(limit).tableLayoutPanel.Controls.Add
-((this.regsWrite.ElementAt(i).buttons.ElementAt(j)), j + 1, idx - limit * this.writeRegsParameters.nbRegsWriteOnTabPage - 1);
+                        this.tabControlWrite.tabPagesWrite.ElementAt(page).tableLayoutPanel.Controls.Add
+((this.regsWrite.ElementAt(i).buttons.ElementAt(j)), j + 1, idx - page * this.writeRegsParameters.nbRegsWriteOnTabPage - 1);
                     }
 
                     // assigns Name Labels on the left side
-                    this.tabControlWrite.tabPagesWrite.ElementAt(limit).tableLayoutPanel.Controls.Add
-(this.regsWrite.ElementAt(i).regLabel, 0, idx - limit * this.writeRegsParameters.nbRegsWriteOnTabPage - 1);
+                    this.tabControlWrite.tabPagesWrite.ElementAt(page).tableLayoutPanel.Controls.Add
+(this.regsWrite.ElementAt(i).regLabel, 0, idx - page * this.writeRegsParameters.nbRegsWriteOnTabPage - 1);
 
                     // assigns Controls one the right side
-                    this.tabControlWrite.tabPagesWrite.ElementAt(limit).tableLayoutPanel.Controls.Add
-(this.regsWrite.ElementAt(i).checkBox, this.writeRegsParameters.nbBitsWrite + 1, idx - limit * this.writeRegsParameters.nbRegsWriteOnTabPage - 1);
+                    this.tabControlWrite.tabPagesWrite.ElementAt(page).tableLayoutPanel.Controls.Add
+(this.regsWrite.ElementAt(i).checkBox, this.writeRegsParameters.nbBitsWrite + 1, idx - page * this.writeRegsParameters.nbRegsWriteOnTabPage - 1);
                 }
-                this.tabControlWrite.tabPagesWrite.ElementAt(limit).regIndexList.Add(i);
+                this.tabControlWrite.tabPagesWrite.ElementAt(page).regIndexList.Add(i);
             }
         }
 
@@ -1475,17 +1475,17 @@ namespace FS6500_2
         /// <param name="e">Additional Object.</param>
         public void resize(object sender, EventArgs e)
         {
-            double resizeWidht = 1, resizeHeight = 1;
+            double resizeWidth = 1, resizeHeight = 1;
             Size newWindowSize = ((Form)sender).Size;
             // The ratios are relative to the previous size, which is then overwritten, so each
             // call passes only the change since the last resize. Going from 800 to 1000 pixels
             // wide gives 1.25, and a later 1000 to 800 gives 0.8.
-            resizeWidht = Convert.ToDouble(newWindowSize.Width) / Convert.ToDouble(this.formSize.Width);
+            resizeWidth = Convert.ToDouble(newWindowSize.Width) / Convert.ToDouble(this.formSize.Width);
             resizeHeight = Convert.ToDouble(((Form)sender).Size.Height) / Convert.ToDouble(this.formSize.Height);
 
             this.formSize = ((Form)sender).Size;
 
-            this.tabControlRead.resize(resizeWidht, resizeHeight);
+            this.tabControlRead.resize(resizeWidth, resizeHeight);
         }
 
 
