@@ -517,8 +517,7 @@ namespace Converter
                             // from dataRxBuffer, so each character is passed on as its code value.
                             foreach (byte newByte in newBytes)
                             {
-                                char receivedChar = (char)(newByte);
-                                SetReceivedTextUART(receivedChar);
+                                SetReceivedTextUART(newByte);
                             }
 
                             break;
@@ -535,7 +534,6 @@ namespace Converter
         {
             bool valid = false;
 
-            valid = false;
             switch (msg.id)
             {
                 case 1: // Interface confirmation is sent back from MCU
@@ -1118,8 +1116,6 @@ namespace Converter
         private void ButtonSend_Click(object sender, EventArgs e)
         {
             message msg;
-
-            msg = default(message); // not required
 
             msg.id = Convert.ToByte(comboID.SelectedIndex);
             msg.byte0 = Convert.ToByte(comboByte0.SelectedIndex);

@@ -29,10 +29,8 @@ namespace Converter
         {
             this.nbGroupBoxes = nbGroupBoxes;
             this.nbGroupBoxesMax = nbGroupBoxesMax;           
-            double _nbGroupBoxes_ = Convert.ToDouble(nbGroupBoxes);
             // Rows needed for four boxes per row, e.g. 9 boxes gives ceil(9/4) = 3 rows.
-            double _nbrows_ = Math.Ceiling(_nbGroupBoxes_/4);
-            int nbrows = Convert.ToInt16(_nbrows_);
+            int nbrows = Convert.ToInt16(Math.Ceiling(Convert.ToDouble(nbGroupBoxes) / 4));
             int nbcolumns = nbGroupBoxesMax;
 
             // Integer division happens before the value is stored as float: with 8 boxes each
@@ -175,11 +173,10 @@ namespace Converter
                 }
 
                 {
-                    long tmp;
                     // Up to four boxes give at most 8 hex digits, which Int64 reads as a positive value.
-                    tmp = Int64.Parse(HEX, NumberStyles.HexNumber);
-                    DEC = tmp.ToString();
-                    BIN = System.Convert.ToString(tmp, 2);
+                    long sentValue = Int64.Parse(HEX, NumberStyles.HexNumber);
+                    DEC = sentValue.ToString();
+                    BIN = System.Convert.ToString(sentValue, 2);
                     
                     // An odd number of hex digits gets a trailing "0" appended for the log only,
                     // after DEC and BIN are computed.

@@ -56,9 +56,9 @@ namespace FS6500_2
             {
                 // The first read register's check box serves only as a handle to marshal onto the
                 // UI thread, because SendReadRegs reads check box states.
-                if (interf.regsRead.ElementAt<RegRead>(0).checkBox.InvokeRequired)
+                if (interf.regsRead.ElementAt(0).checkBox.InvokeRequired)
                 {
-                    CheckBox checkBoxInvoke = interf.regsRead.ElementAt<RegRead>(0).checkBox;
+                    CheckBox checkBoxInvoke = interf.regsRead.ElementAt(0).checkBox;
                     checkBoxInvoke.Invoke((MethodInvoker)delegate
                     {
                         if (mainMenu.checkBoxRefreshAllState == true)
@@ -105,14 +105,14 @@ namespace FS6500_2
                 parityBit = 0;
                 nbOfOne = 0;
                 nbOfByte = 0;
-                if ((interf.regsRead.ElementAt<RegRead>(i).checkBox.Checked == true) || ((sendAllVisible == true) && (interf.regsRead.ElementAt<RegRead>(i).visible == true)))
+                if ((interf.regsRead.ElementAt(i).checkBox.Checked == true) || ((sendAllVisible == true) && (interf.regsRead.ElementAt(i).visible == true)))
                 {
                     // Button index runs opposite to bit index: with 8 bits, button 0 sets bit 7
                     // and button 7 sets bit 0.
                     for (int j = 0; j < interf.readRegsParameters.nbBitsRead; j++)
                     {
                         int buttonIdx = interf.readRegsParameters.nbBitsRead - 1 - j;
-                        if (interf.regsRead.ElementAt<RegRead>(i).buttons.ElementAt<CheckBox>(buttonIdx).Checked == true)
+                        if (interf.regsRead.ElementAt(i).buttons.ElementAt(buttonIdx).Checked == true)
                         {
                             bit = 0;
                             mask = 1;
@@ -122,7 +122,7 @@ namespace FS6500_2
                         }
                     }
                     // Example: address 5 with addressShift 8 gives 0x500, OR'd over the data bits.
-                    UInt64 address = Convert.ToUInt64(interf.regsRead.ElementAt<RegRead>(i).address);
+                    UInt64 address = Convert.ToUInt64(interf.regsRead.ElementAt(i).address);
                     address = address << interf.readRegsParameters.addressShift;
 
                     cmd = cmd | address;
@@ -160,14 +160,14 @@ namespace FS6500_2
                 // Button i shows bit length-1-i, so the first button is the most significant
                 // status bit.
                 bitStatusState = interf.regStatus.GetBit(interf.statusParams.length - i - 1);
-                if (interf.regStatus.buttons.ElementAt<CheckBox>(i).InvokeRequired)
+                if (interf.regStatus.buttons.ElementAt(i).InvokeRequired)
                 {
-                    CheckBox checkBoxInvoke = interf.regStatus.buttons.ElementAt<CheckBox>(i);
+                    CheckBox checkBoxInvoke = interf.regStatus.buttons.ElementAt(i);
                     // Invoke blocks until the delegate has run, so the captured loop variables
                     // still hold this iteration's values.
                     checkBoxInvoke.Invoke((MethodInvoker)delegate
                     {
-                        interf.regStatus.buttons.ElementAt<CheckBox>(i).Checked = bitStatusState;
+                        interf.regStatus.buttons.ElementAt(i).Checked = bitStatusState;
                     });
                 }
             }
@@ -176,20 +176,20 @@ namespace FS6500_2
                 for (int j = 0; j < interf.readRegsParameters.nbBitsRead; j++)
                 {
                     int butIndex = interf.readRegsParameters.nbBitsRead - 1 - j;
-                    Boolean bitState = interf.regsRead.ElementAt<RegRead>(i).GetBit(j);
-                    if (interf.regsRead.ElementAt<RegRead>(i).buttons.ElementAt<CheckBox>(butIndex).InvokeRequired)
+                    Boolean bitState = interf.regsRead.ElementAt(i).GetBit(j);
+                    if (interf.regsRead.ElementAt(i).buttons.ElementAt(butIndex).InvokeRequired)
                     {
-                        CheckBox checkBoxInvoke = interf.regsRead.ElementAt<RegRead>(i).buttons.ElementAt<CheckBox>(butIndex);
+                        CheckBox checkBoxInvoke = interf.regsRead.ElementAt(i).buttons.ElementAt(butIndex);
                         // Same blocking Invoke, so i and butIndex are read before the loop moves
                         // on.
                         checkBoxInvoke.Invoke((MethodInvoker)delegate
                         {
-                            interf.regsRead.ElementAt<RegRead>(i).buttons.ElementAt<CheckBox>(butIndex).Checked = bitState;
+                            interf.regsRead.ElementAt(i).buttons.ElementAt(butIndex).Checked = bitState;
                         });
                     }
                     else
                     {
-                        interf.regsRead.ElementAt<RegRead>(i).buttons.ElementAt<CheckBox>(butIndex).Checked = bitState;
+                        interf.regsRead.ElementAt(i).buttons.ElementAt(butIndex).Checked = bitState;
                     }
                 }
             }

@@ -63,7 +63,7 @@ namespace FS6500_2
 
             if (args.Buffer.Count() == 2)
             {
-                cmdWord = Convert.ToUInt64((int)(args.Buffer[1] << 8 | args.Buffer[0]));
+                cmdWord = Convert.ToUInt64(args.Buffer[1] << 8 | args.Buffer[0]);
 
                 // Keeps length bits starting at startShift. Example: startShift 4 and length 3
                 // give (cmdWord >> 4) & 0b111.
@@ -85,10 +85,10 @@ namespace FS6500_2
                 // instead of matched.
                 if ((regSendBuffer.Count > 0) && (regSendBuffer.Count == regSendBufferRegType.Count))
                 {
-                    index = regSendBuffer.First<int>();
-                    if (regSendBufferRegType.First<char>() == 'r')
+                    index = regSendBuffer.First();
+                    if (regSendBufferRegType.First() == 'r')
                     {
-                        interf.regsRead.ElementAt<RegRead>(index).regState = cmdWord;
+                        interf.regsRead.ElementAt(index).regState = cmdWord;
                     }
 
                     regSendBuffer.RemoveAt(0);

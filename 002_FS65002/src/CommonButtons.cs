@@ -213,14 +213,14 @@ namespace FS6500_2
                     parityBit = 0;
                     nbOfOne = 0;
                     nbOfByte = 0;
-                    if ((interf.regsRead.ElementAt<RegRead>(i).checkBox.Checked == true) && (interf.regsRead.ElementAt<RegRead>(i).visible == true))
+                    if ((interf.regsRead.ElementAt(i).checkBox.Checked == true) && (interf.regsRead.ElementAt(i).visible == true))
                     {
                         // Read commands carry only the shifted address and specialMask; no data
                         // bits or parity are added here.
-                        UInt64 address = Convert.ToUInt64(interf.regsRead.ElementAt<RegRead>(i).address);
+                        UInt64 address = Convert.ToUInt64(interf.regsRead.ElementAt(i).address);
                         address = address << interf.readRegsParameters.addressShift;
                         cmd = cmd | address;
-                        cmd = cmd | interf.regsRead.ElementAt<RegRead>(i).specialMask;
+                        cmd = cmd | interf.regsRead.ElementAt(i).specialMask;
 
                         cmdList.Add(cmd);
                         regIndList.Add(i);
@@ -251,7 +251,7 @@ namespace FS6500_2
                     parityBit = 0;
                     nbOfOne = 0;
                     nbOfByte = 0;
-                    if ((interf.regsWrite.ElementAt<RegWrite>(i).checkBox.Checked == true) && (interf.regsWrite.ElementAt<RegWrite>(i).visible == true))
+                    if ((interf.regsWrite.ElementAt(i).checkBox.Checked == true) && (interf.regsWrite.ElementAt(i).visible == true))
                     {
                         // Button nbBitsWrite-1-j drives bit j, so the first button is the most
                         // significant data bit.
@@ -259,7 +259,7 @@ namespace FS6500_2
                         {
 
                             int buttonIdx = interf.writeRegsParameters.nbBitsWrite - 1 - j;
-                            if (interf.regsWrite.ElementAt<RegWrite>(i).buttons.ElementAt<CheckBox>(buttonIdx).Checked == true)
+                            if (interf.regsWrite.ElementAt(i).buttons.ElementAt(buttonIdx).Checked == true)
                             {
                                 bit = 0;
                                 mask = 1;
@@ -268,15 +268,15 @@ namespace FS6500_2
                                 nbOfOne += 1;
                             }
                         }
-                        UInt64 address = Convert.ToUInt64(interf.regsWrite.ElementAt<RegWrite>(i).address);
+                        UInt64 address = Convert.ToUInt64(interf.regsWrite.ElementAt(i).address);
                         address = address << interf.writeRegsParameters.addressShift;
                         cmd = cmd | address;
-                        cmd = cmd | interf.regsWrite.ElementAt<RegWrite>(i).specialMask;
+                        cmd = cmd | interf.regsWrite.ElementAt(i).specialMask;
 
                         // Rewrites the low byte from its top four bits: bits 7..4 are kept, bit 3
                         // = NOT bit 5, bit 2 = NOT bit 4, bit 1 = bit 7, bit 0 = bit 6. Example:
                         // top nibble 1010 gives low byte 1010 0110 (0xA6).
-                        if (interf.regsWrite.ElementAt<RegWrite>(i).secureBitsEnabled == true)
+                        if (interf.regsWrite.ElementAt(i).secureBitsEnabled == true)
                         {
                             UInt64 regLowByte = (cmd & 0b00000000000000000000000010000000) >> 7;
                             UInt64 regLowByteWp0 = (cmd & 0b00000000000000000000000001000000) >> 6;
@@ -418,7 +418,7 @@ namespace FS6500_2
                 selectedTab = tabControlRead.SelectedIndex;
                 // The loop bound comes from the page's own regIndexList, not the per-page
                 // constant.
-                nbRegsOnPage = tabControlRead.tabPagesRead.ElementAt<TabPageRead>(selectedTab).regIndexList.Count;
+                nbRegsOnPage = tabControlRead.tabPagesRead.ElementAt(selectedTab).regIndexList.Count;
                 tabRegInd = 0;
 
                 if (checkBoxAll.Checked == true)
@@ -426,7 +426,7 @@ namespace FS6500_2
                     for (int i = 0; i < nbRegsOnPage; i++)
                     {
                         tabRegInd = i + (selectedTab * tabControlRead.nbRegsReadOnTabPage);
-                        interf.regsRead.ElementAt<RegRead>(tabRegInd).checkBox.Checked = true;
+                        interf.regsRead.ElementAt(tabRegInd).checkBox.Checked = true;
                     }
                 }
                 else
@@ -434,14 +434,14 @@ namespace FS6500_2
                     for (int i = 0; i < nbRegsOnPage; i++)
                     {
                         tabRegInd = i + (selectedTab * tabControlRead.nbRegsReadOnTabPage);
-                        interf.regsRead.ElementAt<RegRead>(tabRegInd).checkBox.Checked = false;
+                        interf.regsRead.ElementAt(tabRegInd).checkBox.Checked = false;
                     }
                 }
             }
             else
             {
                 selectedTab = tabControlWrite.SelectedIndex;
-                nbRegsOnPage = tabControlWrite.tabPagesWrite.ElementAt<TabPageWrite>(selectedTab).regIndexList.Count;
+                nbRegsOnPage = tabControlWrite.tabPagesWrite.ElementAt(selectedTab).regIndexList.Count;
                 tabRegInd = 0;
 
                 if (checkBoxAll.Checked == true)
@@ -449,7 +449,7 @@ namespace FS6500_2
                     for (int i = 0; i < nbRegsOnPage; i++)
                     {
                         tabRegInd = i + (selectedTab * tabControlWrite.nbRegsWriteOnTabPage);
-                        interf.regsWrite.ElementAt<RegWrite>(tabRegInd).checkBox.Checked = true;
+                        interf.regsWrite.ElementAt(tabRegInd).checkBox.Checked = true;
                     }
                 }
                 else
@@ -457,7 +457,7 @@ namespace FS6500_2
                     for (int i = 0; i < nbRegsOnPage; i++)
                     {
                         tabRegInd = i + (selectedTab * tabControlWrite.nbRegsWriteOnTabPage);
-                        interf.regsWrite.ElementAt<RegWrite>(tabRegInd).checkBox.Checked = false;
+                        interf.regsWrite.ElementAt(tabRegInd).checkBox.Checked = false;
                     }
                 }
             }

@@ -690,7 +690,7 @@ namespace FS6500_2
                 // Entry k gives the list index for the k-th register node in the file. Every
                 // register node needs an entry, and every value must be below nbRegsRead, or
                 // ElementAt throws.
-                this.regsReadOrder.Add((int)Convert.ToInt16(nodeList[i].InnerXml));
+                this.regsReadOrder.Add(Convert.ToInt16(nodeList[i].InnerXml));
             }
 
             // length of regRW list
@@ -849,7 +849,7 @@ namespace FS6500_2
             {
                 // Entry k gives the list index for the k-th write register node. Every node needs
                 // an entry below nbRegsWrite.
-                this.regsWriteOrder.Add((int)Convert.ToInt16(nodeList[i].InnerXml));
+                this.regsWriteOrder.Add(Convert.ToInt16(nodeList[i].InnerXml));
             }
 
             // length of regRW list
