@@ -102,7 +102,7 @@ namespace Converter
             layoutPanel.Controls.Add(textBoxes.ElementAt(7), 1, 7);
 
             //check whether the analog inputs shall be enabled when starting the application or not
-            //the value in the config.ini sets that off
+            //the value in ConverterConfig.xml sets that off
             if (config.defaultConfigIOs.AN_INs_ENABLE == 1)
             {
                 this.Enabled = true;

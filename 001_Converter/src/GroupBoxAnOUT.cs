@@ -83,7 +83,7 @@ namespace Converter
                 sliders.ElementAt(i).Maximum = 4095; //the maximum value for the slider is 2^12 - 1, which is length of the slider value on the IC
                 sliders.ElementAt(i).AutoSize = true; //resize the slider automatically, since there might be multiple sliders in the same column
                 sliders.ElementAt(i).Dock = DockStyle.Fill; //resize the slider to full length of the parent
-                sliders.ElementAt(i).Value = AnalogOUTstate.ElementAt(i); //set the value of the slider to the one define in the config.ini
+                sliders.ElementAt(i).Value = AnalogOUTstate.ElementAt(i); //set the value of the slider to the one defined in ConverterConfig.xml
                 //assign the ID of the slider to one of the fields of the slider class
                 //this is needed in order to retrieve which of the sliders has been used, when passing by the event handler method
                 sliders.ElementAt(i).Tag = i; 
@@ -105,7 +105,7 @@ namespace Converter
             layoutPanel.Controls.Add(sliders.ElementAt(3), 1, 3);
 
             //check whether the analog outputs shall be enabled when starting the application or not
-            //the value in the config.ini sets that off
+            //the value in ConverterConfig.xml sets that off
             if (config.defaultConfigIOs.AN_OUTs_ENABLE == 1)
             {
                 this.Enabled = true;

@@ -109,7 +109,7 @@ namespace Converter
             layoutPanel.SetColumnSpan(buttonSingleMeasurement, 2);
             layoutPanel.SetColumnSpan(buttonPurgeBuffers, 2);
 
-            //check if any of the IOs not disabled in the config.ini file
+            //check if any of the IOs not disabled in ConverterConfig.xml
             //if so enable this group box; otherwise disable it
             if (config.defaultConfigIOs.AN_INs_ENABLE == 0 && config.defaultConfigIOs.GPIOs_ENABLE == 0)
             {
