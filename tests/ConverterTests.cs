@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The converter window's jobs, opened from the program connected to the board stand-in.
+    /// What the converter window does, opened from the program connected to the board stand-in.
     /// </summary>
     [Collection("board")]
     public class ConverterTests

@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The register GUI's jobs, through the program connected to the board stand-in.
+    /// What the register GUI does, through the program connected to the board stand-in.
     /// </summary>
     [Collection("board")]
     public class ProgramTests

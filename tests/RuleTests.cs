@@ -11,8 +11,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: reply pairing, command words, the register map, the
-    /// configuration file, frames, and the trigger's edges.
+    /// The rules the program and the converter rest on: reply pairing, command words, the
+    /// register map, the configuration file, frames, and the trigger's edges.
     /// </summary>
     [Collection("board")]
     public class RuleTests
