@@ -127,7 +127,7 @@ namespace Converter
 			textBox.Multiline = true;
 			textBox.ScrollBars = RichTextBoxScrollBars.Vertical;
 			textBox.Dock = DockStyle.Fill;
-			textBox.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericMonospace, 8.25F);
+			textBox.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericMonospace, DefaultConfig.GUI_FONT_SIZE_TEXTBOX);
 			textBox.TextChanged += new EventHandler(textBox_TextChanged);
 
 			//List view of recent paths of sequence
