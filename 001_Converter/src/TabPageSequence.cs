@@ -176,6 +176,27 @@ namespace Converter
         }
 
         /// <summary>
+        /// Flips the trigger light between green and red, on the UI thread like the tab switch in
+        /// CheckEvent, which may run on the port's thread.
+        /// </summary>
+        private void ToggleLabelTrigger()
+        {
+            if (labelTrigger.InvokeRequired)
+            {
+                labelTrigger.Invoke((MethodInvoker)ToggleLabelTrigger);
+                return;
+            }
+            if (labelTrigger.BackColor == Color.Green)
+            {
+                labelTrigger.BackColor = Color.Red;
+            }
+            else
+            {
+                labelTrigger.BackColor = Color.Green;
+            }
+        }
+
+        /// <summary>
         /// Edge check driven by repeated calls, comparing the stored previous sample of the watched
         /// pin with its current state. comInterface must be set before the first call, or reading
         /// GPIOconfigMCU throws NullReferenceException.
@@ -238,19 +259,8 @@ namespace Converter
                 // fires, while old 0 and new 0 does not.
                 if (GPIOstateOld != GPIOstate && GPIOstate == 0)
                 {
-                    //visualization, on the UI thread like the tab switch below
-                    MethodInvoker toggle = delegate
-                    {
-                        if (labelTrigger.BackColor == Color.Green)
-                        {
-                            labelTrigger.BackColor = Color.Red;
-                        }
-                        else
-                        {
-                            labelTrigger.BackColor = Color.Green;
-                        }
-                    };
-                    if (labelTrigger.InvokeRequired) labelTrigger.Invoke(toggle); else toggle();
+                    //visualization
+                    ToggleLabelTrigger();
 
                     // Sending happens only while the Start/Stop toggle button is pressed in.
                     if (buttonActivate.Checked)
@@ -295,21 +305,9 @@ namespace Converter
             //Rising edge
             else if (GPIOstateOld != GPIOstate && GPIOstate == 1)
             {
-                //visualization, on the UI thread like the tab switch below
-                MethodInvoker toggle = delegate
-                {
-                    if (labelTrigger.BackColor == Color.Green)
-                    {
-                        // This branch runs for any triggEvent other than 0, and only on a change
-                        // to exactly 1.
-                        labelTrigger.BackColor = Color.Red;
-                    }
-                    else
-                    {
-                        labelTrigger.BackColor = Color.Green;
-                    }
-                };
-                if (labelTrigger.InvokeRequired) labelTrigger.Invoke(toggle); else toggle();
+                //visualization; this branch runs for any triggEvent other than 0, and only on a
+                // change to exactly 1.
+                ToggleLabelTrigger();
 
                 //Rising edge
                 if (buttonActivate.Checked)
